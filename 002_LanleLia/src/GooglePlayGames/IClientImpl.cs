@@ -1,0 +1,25 @@
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.Native;
+using GooglePlayGames.Native.PInvoke;
+using System;
+
+namespace GooglePlayGames
+{
+    internal interface IClientImpl
+    {
+        PlatformConfiguration CreatePlatformConfiguration(
+            PlayGamesClientConfiguration clientConfig);
+
+        TokenClient CreateTokenClient(bool reset);
+
+        /// <summary>
+        /// The result arrives through the callback as a status code plus stats, not as a return
+        /// value.
+        /// </summary>
+        void GetPlayerStats(
+            IntPtr apiClientPtr,
+            Action<CommonStatusCodes, PlayerStats> callback);
+
+        void SetGravityForPopups(IntPtr apiClient, Gravity gravity);
+    }
+}
