@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Xml;
 using System.Xml.Serialization;
 
 namespace UniversalLib
@@ -20,7 +23,11 @@ namespace UniversalLib
 
         public static PlayerProgress DeserializeXml(string data)
         {
-            var progress = Utils.DeserializeXml<PlayerProgress>(data);
+            // XmlSerializer skips KeyValuePair's read-only Key and Value and would lose the lists of
+            // pairs, so DataContractSerializer writes and reads the progress.
+            PlayerProgress progress;
+            using (var reader = XmlReader.Create(new StringReader(data)))
+                progress = (PlayerProgress)new DataContractSerializer(typeof(PlayerProgress)).ReadObject(reader);
             progress.OnDeserialized();
             return progress;
         }
@@ -28,7 +35,12 @@ namespace UniversalLib
         public string SerializeXml()
         {
             OnSerializing();
-            return Utils.SerializeXml(this);
+            using (var text = new Utils.Utf8StringWriter())
+            {
+                using (var writer = XmlWriter.Create(text, new XmlWriterSettings { Indent = true }))
+                    new DataContractSerializer(typeof(PlayerProgress)).WriteObject(writer, this);
+                return text.ToString();
+            }
         }
     }
 }
