@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using LanleLia.Core;
 using JetBrains.Annotations;
+using ZentaRia.Ads;
 using ZentaRia.Utility;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -355,7 +356,7 @@ namespace LanleLia.Common
             switch (dimension)
             {
                 case AnalyticsDimension.RoundName:
-                    return game.RoundBox.name;
+                    return game.RoundBox == null ? null : game.RoundBox.name;
                 case AnalyticsDimension.AdWatched:
                     return game.CanWatchAd.ToString();
                 case AnalyticsDimension.GameState:

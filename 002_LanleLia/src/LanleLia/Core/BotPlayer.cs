@@ -7,8 +7,6 @@ namespace LanleLia.Core
 	using JetBrains.Annotations;
 	using ZentaRia.Utility;
 	using UI;
-	using Utility;
-	using Verify;
 	using UnityEngine;
 	using Debug = UnityEngine.Debug;
 	using Random = UnityEngine.Random;
@@ -284,7 +282,7 @@ namespace LanleLia.Core
 					if (Random.value < _timeOutChance)
 					{
 						Debug.Log("BotPlayer: Waiting for timeout");
-						while (Game.Current.State == GameState.Play)
+						while (Game.Current.State == GameState.Playing)
 						{
 							yield return null;
 						}
@@ -315,7 +313,7 @@ namespace LanleLia.Core
 				}
 
 				// Outside Play, or when disabled, polls every 0.1 s instead of the click interval.
-				yield return new WaitForSeconds(Enabled && Game.Current.State == GameState.Play ? CardClickInterval : 0.1f);
+				yield return new WaitForSeconds(Enabled && Game.Current.State == GameState.Playing ? CardClickInterval : 0.1f);
 			}
 
 			_inGame = false;

@@ -186,7 +186,7 @@ namespace LanleLia.Core
 				Score += Difficulty.ScoreMultiplier;
 				LastSuccessfullActionTime = RoundTimeWasted;
 			}
-			else if (result == GameActResult.Fail)
+			else if (result == GameActResult.Failure)
 			{
 				// Each error burns one bonus try, so it no longer carries into the next round's
 				// MaxErrors.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ZentaRia.Annotations;
+using JetBrains.Annotations;
 using ZentaRia.Utility;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LanleLia.Core.Conditions;
 using HeavyDutyInspector;
-using ZentaRia.Annotations;
+using JetBrains.Annotations;
 using ZentaRia.Localization;
 using ZentaRia.Utility;
 using UnityEngine;

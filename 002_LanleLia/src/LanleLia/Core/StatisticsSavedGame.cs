@@ -43,7 +43,7 @@ namespace LanleLia.Core
 		private void CheckComplete()
 		{
 			// Any state other than InProcess counts as a finished round.
-			if (State != GameState.InProcess)
+			if (State != GameState.Playing)
 			{
 				GameStatistics.RoundComplete();
 			}

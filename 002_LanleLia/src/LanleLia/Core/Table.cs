@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LanleLia.Common;
-using ZentaRia.Annotations;
+using JetBrains.Annotations;
 using ZentaRia.Utility;
 
 namespace LanleLia.Core

@@ -97,7 +97,7 @@ namespace LanleLia.UI
                 {
                     if (res)
                     {
-                        AnalyticsHelper.LogAd("Rewarded Admob", AdShowResult.Success);
+                        AnalyticsHelper.LogAd("Rewarded Admob", AdShowResult.Finished);
                         promise.Resolve(true);
                     }
                     else

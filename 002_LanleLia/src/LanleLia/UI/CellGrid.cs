@@ -1,5 +1,5 @@
 using LanleLia.Core;
-using ZentaRia.Annotations;
+using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
@@ -32,7 +32,7 @@ namespace LanleLia.UI
             if (table[cell.X, cell.Y] == null)
                 return;
 
-            if (Game.Current.State != GameState.Active)
+            if (Game.Current.State != GameState.Playing)
                 return;
 
             GameScreen.TryAct(PlayerAction.Click, cell.X, cell.Y);

@@ -36,7 +36,7 @@ namespace LanleLia.UI
 
         private void Update()
         {
-            if (Game.Current != null  && Game.Current.State == GameState.Active)
+            if (Game.Current != null  && Game.Current.State == GameState.Playing)
             {
                 _scoreLabel.text = "Score: " + Game.Current.Score;
                 _difficultyLabel.text = "Difficulty: " + Game.Current.DifficulityIndex;
@@ -66,7 +66,7 @@ namespace LanleLia.UI
             {
                 AnimationOverridePrefab = null;
                 _currentAnimationName.text = "Auto Animation";
-                _currentIconAnimationIndex = 0;
+                _currentIconAnimationIndex = -1;
             }
             else
             {

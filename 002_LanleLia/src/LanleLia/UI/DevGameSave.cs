@@ -28,7 +28,7 @@ namespace LanleLia.UI
         private void Awake()
         {
             // Outside the editor the slots are removed on production servers.
-            if (!Application.isEditor && AppVersionProfile.Profile.ServerType == ServerType.Production)
+            if (!Application.isEditor && AppVersionProfile.Profile.ServerType == ServerController.ServerType.Production)
                 Destroy(gameObject);
         }
 

@@ -1,7 +1,7 @@
 namespace LanleLia.UI
 {
     using System.Collections.Generic;
-    using ZentaRia.Annotations;
+    using JetBrains.Annotations;
     using LanleLia.Common;
     using ZentaRia.Localization;
     using UnityEngine;

@@ -279,7 +279,7 @@ namespace LanleLia.UI
 
             // Valid gets no feedback; Success flashes green, and every other result flashes red
             // with a fail vibration.
-            if (result != GameActResult.Valid)
+            if (result != GameActResult.NoAction)
             {
                 Flash(result == GameActResult.Success);
                 Vibrator.Vibrate(result == GameActResult.Success ? VibrationType.Success : VibrationType.Fail);

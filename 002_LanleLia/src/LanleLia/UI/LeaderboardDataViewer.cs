@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using LanleLia.Core.GameStatistics;
+using LanleLia.Core;
 using JetBrains.Annotations;
 using Newtonsoft2.Json.Utilities;
 using RSG;
@@ -66,7 +66,7 @@ namespace LanleLia.UI
 
       var bestGame = GameStatistics.GetBestGame();
       var score = bestGame == null ? 0 : bestGame.RoundInfos.Sum(r => r.Score);
-      var type = _friendsOnly ? LeaderboardType.Friends : LeaderboardType.World;
+      var type = _friendsOnly ? LeaderboardType.FriendAllTime : LeaderboardType.AllTime;
 
       ServerController.Instance.SetMyScore(score);
       ServerController.Instance.GetMyLeaderboardData(score, type).Done(me =>
@@ -200,7 +200,7 @@ namespace LanleLia.UI
         place = _maxPlace;
       ClearDisplayedPlayers();
       State = WorkingState.Loading;
-      GetSlice(place - 50, place + 50).Done(p =>
+      GetSlice(place - 50, 100).Done(p =>
       {
         PlayersLoaded(p);
         var verticalInRect = (float) place / _maxPlace;
@@ -364,7 +364,7 @@ namespace LanleLia.UI
         var count = ChunkSize;
 
         var curGeneration = _leaderboardGeneration;
-        return ServerController.Instance.GetLeaderboardSlice(_friendsOnly ? LeaderboardType.Friends : LeaderboardType.World, startPlace, count, 0).Then(players =>
+        return ServerController.Instance.GetLeaderboardSlice(_friendsOnly ? LeaderboardType.FriendAllTime : LeaderboardType.AllTime, startPlace, count, 0).Then(players =>
         {
           // The chunk stays in _loadingChunks after a stale reply.
           if (_leaderboardGeneration != curGeneration)

@@ -59,7 +59,7 @@ namespace LanleLia.UI
         {
             get
             {
-                return _selectedLeaderboard == LeaderboardType.Friends
+                return _selectedLeaderboard == LeaderboardType.FriendAllTime
                            ? _friendsLeaderboardDataViewer
                            : _allTimeLeaderboardDataViewer;
             }
@@ -91,10 +91,10 @@ namespace LanleLia.UI
             _facebookOnlyContainer.SetActive(false);
             _facebookAndVkContainer.SetActive(false);
             _platformLeaderboardImage.sprite =
-                AppVersionProfile.Platform == Platform.IOS ? _gamecenterSprite : _googlePlaySprite;
+                AppVersionProfile.Platform == UniversalLib.Messages.RpcMessage.Platform.IOS ? _gamecenterSprite : _googlePlaySprite;
 
-            _friendsLeaderboardDataViewer.Reload();
-            _allTimeLeaderboardDataViewer.Reload();
+            _friendsLeaderboardDataViewer.Reload(true);
+            _allTimeLeaderboardDataViewer.Reload(true);
 
             _loadingLabel.SetActive(true);
             _errorLabel.SetActive(false);
@@ -129,7 +129,7 @@ namespace LanleLia.UI
             // While the friends board is selected without a login there is nothing to load, so the
             // loading label stays hidden even if the viewer reports Loading.
             _loadingLabel.SetActive(
-                (_selectedLeaderboard != LeaderboardType.Friends
+                (_selectedLeaderboard != LeaderboardType.FriendAllTime
               || SocialNetworkManager.FacebookNetwork.IsLoggedIn
               || SocialNetworkManager.VkNetwork.IsLoggedIn)
              && ActiveLeaderboardViewer.State == LeaderboardDataViewer.WorkingState.Loading);
@@ -141,7 +141,7 @@ namespace LanleLia.UI
         /// </summary>
         private void SetActiveLeaderboard()
         {
-            if (_selectedLeaderboard == LeaderboardType.Friends
+            if (_selectedLeaderboard == LeaderboardType.FriendAllTime
              && !SocialNetworkManager.FacebookNetwork.IsLoggedIn
              && !SocialNetworkManager.VkNetwork.IsLoggedIn)
             {
@@ -162,7 +162,7 @@ namespace LanleLia.UI
 
         private void ShowLeaderboard(LeaderboardType type, LeaderboardCentering centering)
         {
-            SocialContainer.SetActive(type == LeaderboardType.Friends
+            SocialContainer.SetActive(type == LeaderboardType.FriendAllTime
                                    && !SocialNetworkManager.FacebookNetwork.IsLoggedIn
                                    && !SocialNetworkManager.VkNetwork.IsLoggedIn);
 
@@ -200,7 +200,7 @@ namespace LanleLia.UI
         {
             if (!IsBeingHidden)
             {
-                ShowLeaderboard(LeaderboardType.Friends, LeaderboardCentering.Me);
+                ShowLeaderboard(LeaderboardType.FriendAllTime, LeaderboardCentering.Me);
             }
         }
 
@@ -224,7 +224,7 @@ namespace LanleLia.UI
             {
                 _loadingLabel.SetActive(true);
                 SocialContainer.SetActive(false);
-                network.Login().Done(
+                network.Login(false).Done(
                     (res) =>
                     {
                         // The promise result is not used; IsLoggedIn is checked again after Login
@@ -232,7 +232,7 @@ namespace LanleLia.UI
                         if (network.IsLoggedIn)
                         {
                             SocialContainer.SetActive(false);
-                            _friendsLeaderboardDataViewer.Reload();
+                            _friendsLeaderboardDataViewer.Reload(true);
                         }
                         else
                         {

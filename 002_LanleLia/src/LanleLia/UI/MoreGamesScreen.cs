@@ -1,4 +1,5 @@
 using JetBrains.Annotations;
+using LanleLia.Common;
 using UnityEngine;
 
 namespace LanleLia.UI

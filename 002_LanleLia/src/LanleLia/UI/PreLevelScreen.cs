@@ -62,7 +62,7 @@ namespace LanleLia.UI
 				RateGameScreen.GameStarted();
 				
 				AnalyticsHelper.GameStarted();
-				TableGenerator.Instance.Restart();
+				TableGenerator.Instance.Restart(false);
 			}
 			
 			if (Game.Current.DifficultyIncreased)

@@ -15,8 +15,8 @@ namespace LanleLia.UI
         
         private void OnGUI()
         {
-            // Hidden in Demo server builds; always shown in the editor.
-            if (!Application.isEditor && AppVersionProfile.Profile.ServerType == AppVersionProfile.Profile.Demo)
+            // Hidden in Production server builds; always shown in the editor.
+            if (!Application.isEditor && AppVersionProfile.Profile.ServerType == ServerController.ServerType.Production)
             {
                 return;
             }

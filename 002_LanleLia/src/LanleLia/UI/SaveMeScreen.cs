@@ -55,7 +55,7 @@ namespace LanleLia.UI
 
 				var ruleDisplay = ruleObj.GetComponent<SaveMeScreenRule>();
 				// Rules before the current index are Done and rules after it are New.
-				var type = Game.Current.RuleIndex == i ? SaveMeScreenRule.Type.Active : Game.Current.RuleIndex < i ? SaveMeScreenRule.Type.New : SaveMeScreenRule.Type.Done;
+				var type = Game.Current.RuleIndex == i ? SaveMeScreenRule.Type.Current : Game.Current.RuleIndex < i ? SaveMeScreenRule.Type.Next : SaveMeScreenRule.Type.Prev;
 				ruleDisplay.SetData(i + 1, rule.DescriptionText, type);
 
 				_rules.Add(ruleTransform);

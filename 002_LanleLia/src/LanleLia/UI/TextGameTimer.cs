@@ -32,7 +32,7 @@ namespace LanleLia.UI
             {
                 // The text only updates in the Normal state, so the last shown value stays frozen
                 // while the game is in any other state.
-                if (Game.Current.State == GameState.Normal)
+                if (Game.Current.State == GameState.Playing)
                 {
                     _timeText.text = Game.Current.TimeRemaining.ToString("0");
                 }

@@ -207,7 +207,7 @@ namespace ZentaRia.Ads
 			}
 			if (_banner == null)
 			{
-				AnalyticsHelper.LogAd("AdMob " + BannerType, AdShowResult.NotReady);
+				AnalyticsHelper.LogAd("AdMob " + BannerType, AdShowResult.Failed);
 				if (Application.isEditor)
 				{
 					// In the editor a missing ad still grants the reward so reward flows can be
@@ -262,7 +262,7 @@ namespace ZentaRia.Ads
 			{
 				InvokeCallbacks();
 				_useAdClosedCallback = false;
-				AnalyticsHelper.LogAd("AdMob " + BannerType, AdShowResult.Success);
+				AnalyticsHelper.LogAd("AdMob " + BannerType, AdShowResult.Finished);
 			}
 		}
 

@@ -234,6 +234,7 @@ namespace ZentaRia.Utility
 
         public void ResetProgress()
         {
+            _rpcClient.AddRpcCall("ResetProgress", true, null);
         }
 
         /// <summary>
@@ -253,10 +254,12 @@ namespace ZentaRia.Utility
 
         public void SetNameAndIcon(string playerName, string iconName)
         {
+            _rpcClient.AddRpcCall("SetNameAndIcon", true, new object[] { playerName, iconName });
         }
 
         public void SendFeedback(string subject, string body)
         {
+            _rpcClient.AddRpcCall("SendFeedback", true, new object[] { subject, body });
         }
     }
 }

@@ -14,7 +14,8 @@ namespace LanleLia.Core.Conditions
             AllOrEmpty,
             AllNoneEmpty,
             OneOrEmpty,
-            OneNotEmpty
+            OneNotEmpty,
+            Ignore
         }
 
         /// <summary>

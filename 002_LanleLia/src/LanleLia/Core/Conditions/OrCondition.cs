@@ -29,9 +29,7 @@ namespace LanleLia.Core.Conditions
         {
             foreach (var condition in Conditions)
             {
-                // Each card is passed as its own main card, so children never see the outer
-                // mainCard.
-                if (condition.IsSatisfying(card, card))
+                if (condition.IsSatisfying(card, mainCard))
                 {
                     return true;
                 }
