@@ -1,9 +1,15 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using LanleLia.Player;
 using UnityEngine;
 using Xunit;
+using ZentaRia.SocialNetwork;
 
 namespace LanleLia.Tests
 {
@@ -50,6 +56,7 @@ namespace LanleLia.Tests
 			Console.SetOut(log);
 			Console.SetError(log);
 			EngineHost.Reset();
+			ResetStatics();
 			DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "lanlelia-jobs-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(DataPath);
 			GamePlayer.Configure(DataPath, editor);
@@ -96,6 +103,47 @@ namespace LanleLia.Tests
 			if (!keepData)
 			{
 				Directory.Delete(DataPath, true);
+			}
+		}
+
+		/// <summary>
+		/// The game's static fields as a fresh process has them, taken when the test assembly loads.
+		/// </summary>
+		private static readonly List<KeyValuePair<FieldInfo, object>> FreshStatics = new List<KeyValuePair<FieldInfo, object>>();
+
+		[ModuleInitializer]
+		internal static void TakeFreshStatics()
+		{
+			foreach (Type type in typeof(LanleLia.Core.Game).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+			{
+				RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral))
+				{
+					FreshStatics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Each launch of the app is a new process: the game's static state (the current game, the open popup, the
+		/// loaded localization, the statistics...) starts as it was, and the sign-in services are logged out.
+		/// </summary>
+		private static void ResetStatics()
+		{
+			foreach (KeyValuePair<FieldInfo, object> pair in FreshStatics)
+			{
+				if (!pair.Key.IsInitOnly)
+				{
+					pair.Key.SetValue(null, pair.Value);
+				}
+				else if (pair.Value is IList list && !list.IsFixedSize)
+				{
+					list.Clear();
+				}
+			}
+			foreach (ISocialNetwork network in new[] { SocialNetworkManager.FacebookNetwork, SocialNetworkManager.VkNetwork, SocialNetworkManager.PlatformNetwork })
+			{
+				network.Logout();
 			}
 		}
 

@@ -120,7 +120,7 @@ namespace LanleLia.Core
 		
 		public float AdTimeBonus { get { return _config.AdBonusTime; } }
 
-		protected Rule CurrentRule { get { return Table.Rule; } }
+		protected Rule CurrentRule { get { return Table != null ? Table.Rule : Rule; } }
 
 		[CanBeNull]
 		public Round Round { get { return RoundBox == null ? null : RoundBox.Round; } }
