@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using LanleLia.Player;
 using UnityEngine;
 using UnityEngine.UI;
 using UniversalLib.Messages;
 using Xunit;
-using ZentaRia.SocialNetwork;
 
 namespace LanleLia.Tests
 {
@@ -17,28 +15,8 @@ namespace LanleLia.Tests
 	/// the first game lost by wrong taps, then the screens reached from its results.
 	/// </summary>
 	[Collection("Engine")]
-	public class ResultsJobTests : IDisposable
+	public class ResultsJobTests
 	{
-		/// <summary>
-		/// The game keeps some state in statics, which a new process would start without: each test starts and ends
-		/// with no game, popup, statistics or language loaded, logged out of the networks and with the debug help off.
-		/// </summary>
-		public ResultsJobTests()
-		{
-			Dispose();
-		}
-
-		public void Dispose()
-		{
-			SetStatic("LanleLia.UI.ScreenManager", "<CurrentPopup>k__BackingField", null);
-			SetStatic("LanleLia.Core.Game", "<Current>k__BackingField", null);
-			SetStatic("LanleLia.Core.GameStatistics", "_gameInfos", null);
-			SetStatic("ZentaRia.Localization.Localization", "_fullDictionary", null);
-			SetStatic("LanleLia.UI.DebugUI", "<EnableHelp>k__BackingField", false);
-			SocialNetworkManager.FacebookNetwork.Logout();
-			SocialNetworkManager.VkNetwork.Logout();
-		}
-
 		[Fact]
 		public void ResultsShowTheLostGameAndSendTheScore()
 		{
@@ -236,14 +214,6 @@ namespace LanleLia.Tests
 		{
 			object element = PrefabBuilder.FindType("LanleLia.UI.ScreenManager").GetProperty("CurrentScreen").GetValue(null);
 			return (Component)element.GetType().GetProperty("Screen").GetValue(element);
-		}
-
-		/// <summary>
-		/// Sets a non-public static field of a game type.
-		/// </summary>
-		private static void SetStatic(string type, string field, object value)
-		{
-			PrefabBuilder.FindType(type).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
 		}
 
 		/// <summary>
