@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
-using LanleLia.Core;
 using LanleLia.Player;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using ZentaRia.Localization;
 using Xunit;
 
 namespace LanleLia.Tests
@@ -17,18 +14,8 @@ namespace LanleLia.Tests
 	/// runs them.
 	/// </summary>
 	[Collection("Engine")]
-	public class MenuJobTests : IDisposable
+	public class MenuJobTests
 	{
-		public MenuJobTests()
-		{
-			ResetProcess();
-		}
-
-		public void Dispose()
-		{
-			ResetProcess();
-		}
-
 		[Fact]
 		public void LaunchShowsTheMainMenuAndRegistersThePushId()
 		{
@@ -71,7 +58,6 @@ namespace LanleLia.Tests
 			Assert.Equal(3, Regex.Matches(options, "SwitchText: \"Off\"").Count);
 			Assert.Contains("_namesText: \"Русский\"", first.Show("tap LanguageSwitchClick", "tap Click 2"));
 			first.Dispose(keepData: true);
-			ResetProcess();
 
 			using (var second = new GameSession(dataPath: first.DataPath))
 			{
@@ -194,16 +180,6 @@ namespace LanleLia.Tests
 				}
 				Assert.True(restarted);
 			}
-		}
-
-		/// <summary>
-		/// As a new process: no game running (the pre-level screen would continue it) and the language read again from
-		/// the prefs (Localization keeps it in statics once read).
-		/// </summary>
-		private static void ResetProcess()
-		{
-			Game.Current?.Destroy();
-			typeof(Localization).GetField("_fullDictionary", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>
