@@ -126,7 +126,8 @@ namespace LanleLia.Tests
 
 		/// <summary>
 		/// Each launch of the app is a new process: the game's static state (the current game, the open popup, the
-		/// loaded localization, the statistics...) starts as it was, and the sign-in services are logged out.
+		/// loaded localization, the statistics...) starts as it was, the push SDK has no listener yet, and the sign-in
+		/// services are logged out.
 		/// </summary>
 		private static void ResetStatics()
 		{
@@ -141,6 +142,7 @@ namespace LanleLia.Tests
 					list.Clear();
 				}
 			}
+			OneSignal.idsAvailableDelegate = null;
 			foreach (ISocialNetwork network in new[] { SocialNetworkManager.FacebookNetwork, SocialNetworkManager.VkNetwork, SocialNetworkManager.PlatformNetwork })
 			{
 				network.Logout();
