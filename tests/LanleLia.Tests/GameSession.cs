@@ -57,6 +57,8 @@ namespace LanleLia.Tests
 			Console.SetError(log);
 			EngineHost.Reset();
 			ResetStatics();
+			// Tables are dealt from the engine's random draws: the same for every run of the tests.
+			UnityEngine.Random.InitState(7580);
 			DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "lanlelia-jobs-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(DataPath);
 			GamePlayer.Configure(DataPath, editor);
