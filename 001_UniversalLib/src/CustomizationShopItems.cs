@@ -11,7 +11,7 @@ namespace UniversalLib
         public Dictionary<ItemType, IngameCurrencyPurchase> EquipedItems = new Dictionary<ItemType, IngameCurrencyPurchase>();
 
         [XmlIgnore]
-        public Dictionary<IngameCurrencyPurchase, Dictionary<ItemType, IngameCurrencyPurchase>> EquipedCharacterItems = new Dictionary<IngameCurrencyPurchase, Dictionary<ItemType, IngameCurrencyPurchase>>();
+        public Dictionary<IngameCurrencyPurchase, Dictionary<ItemType, IngameCurrencyPurchase>> EquipedCharacterItems = new Dictionary<IngameCurrencyPurchase, Dictionary<ItemType, IngameCurrencyPurchase>> { { IngameCurrencyPurchase.Monk, new Dictionary<ItemType, IngameCurrencyPurchase>() } };
         public IngameCurrencyPurchase CurrentChatacter = IngameCurrencyPurchase.Monk;
 
         public List<KeyValuePair<IngameCurrencyPurchase, List<KeyValuePair<ItemType, IngameCurrencyPurchase>>>> EquipedCharacterItemsKeyValuePairs = 
@@ -44,7 +44,7 @@ namespace UniversalLib
         public void RemoveItem(ItemType type)
         {
             if (type == ItemType.Character)
-                CurrentChatacter = IngameCurrencyPurchase.Monk;
+                SetItem(ItemType.Character, IngameCurrencyPurchase.Monk);
             else
                 EquipedCharacterItems[CurrentChatacter].Remove(type);
         }

@@ -12,7 +12,8 @@ using Xunit;
 namespace LanleLia.Tests
 {
     /// <summary>
-    /// One test per UniversalLib job (L1..L10 of JOBS.md), plus the error paths they rest on.
+    /// UniversalLib as a caller uses it: progress saves, consumables, shop items, serializers, encryption, gzip, RPC messages,
+    /// currencies, prices, sorting and leaderboard data, plus the error paths they rest on.
     /// </summary>
     public class UniversalLibTests
     {
@@ -65,17 +66,23 @@ namespace LanleLia.Tests
         [Fact]
         public void ShopItems_AreEquippedPerCharacter()
         {
-            var shop = new CustomizationShopItems();
-            shop.SetItem(ItemType.Character, IngameCurrencyPurchase.Girl);
-            shop.SetItem(ItemType.Hat, IngameCurrencyPurchase.GirlHatBandana);
-            shop.SetItem(ItemType.Character, IngameCurrencyPurchase.Monk);
+            var progress = new PlayerProgress("player-1");
+            CustomizationShopItems shop = progress.CustomizeationShopItems;
             shop.SetItem(ItemType.Hat, IngameCurrencyPurchase.MonkHatRedCap);
+            Assert.Equal(IngameCurrencyPurchase.MonkHatRedCap, shop.GetItem(ItemType.Hat));
             shop.RemoveItem(ItemType.Hat);
-
             Assert.Null(shop.GetItem(ItemType.Hat));
             shop.SetItem(ItemType.Character, IngameCurrencyPurchase.Girl);
-            Assert.Equal(IngameCurrencyPurchase.Girl, shop.GetItem(ItemType.Character));
-            Assert.Equal(IngameCurrencyPurchase.GirlHatBandana, shop.GetItem(ItemType.Hat));
+            shop.SetItem(ItemType.Hat, IngameCurrencyPurchase.GirlHatBandana);
+            shop.RemoveItem(ItemType.Character);
+            shop.SetItem(ItemType.Hat, IngameCurrencyPurchase.MonkHatRedCap);
+
+            var loaded = PlayerProgress.DeserializeXml(progress.SerializeXml()).CustomizeationShopItems;
+
+            Assert.Equal(IngameCurrencyPurchase.Monk, loaded.GetItem(ItemType.Character));
+            Assert.Equal(IngameCurrencyPurchase.MonkHatRedCap, loaded.GetItem(ItemType.Hat));
+            loaded.SetItem(ItemType.Character, IngameCurrencyPurchase.Girl);
+            Assert.Equal(IngameCurrencyPurchase.GirlHatBandana, loaded.GetItem(ItemType.Hat));
         }
 
         [Fact]
