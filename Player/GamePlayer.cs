@@ -125,7 +125,7 @@ namespace LanleLia.Player
 		/// <summary>
 		/// Frames run far faster than real time, so before each frame the server's replies to the calls on their way
 		/// (ServerController's RpcClient batches) are awaited, for at most ServerTimeout: the game sees the server
-		/// answer at once.
+		/// answer at once. A call that failed is left to the RpcClient, which handles it itself.
 		/// </summary>
 		private static void AwaitServer()
 		{
@@ -135,7 +135,7 @@ namespace LanleLia.Player
 			if (client?.GetType().GetField("_batches", flags)?.GetValue(client) is System.Collections.IList batches && batches.Count > 0)
 			{
 				Task[] replies = batches.Cast<object>().Select(b => b.GetType().GetField("Reply")?.GetValue(b)).OfType<Task>().ToArray();
-				Task.WaitAll(replies, ServerTimeout);
+				Task.WaitAny(new[] { Task.WhenAll(replies) }, ServerTimeout);
 			}
 		}
 

@@ -49,9 +49,16 @@ namespace LanleLia.Tests
 		/// </summary>
 		public string FirstScreen { get; }
 
-		public GameSession(bool editor = false, string dataPath = null)
+		public GameSession(bool editor = false, string dataPath = null, bool server = true)
 		{
-			StartServer();
+			if (server)
+			{
+				StartServer();
+			}
+			else
+			{
+				StopServer();
+			}
 			TextWriter log = TextWriter.Synchronized(_log);
 			Console.SetOut(log);
 			Console.SetError(log);
@@ -164,6 +171,15 @@ namespace LanleLia.Tests
 				}
 				_server = new GameServer.Server();
 				_server.Start(GameServer.Server.DefaultPort);
+			}
+		}
+
+		private static void StopServer()
+		{
+			lock (ServerLock)
+			{
+				_server?.Stop();
+				_server = null;
 			}
 		}
 	}

@@ -10,8 +10,8 @@ using Xunit;
 namespace LanleLia.Tests
 {
 	/// <summary>
-	/// G1, G2, G12, G13, G14, G20, G21: the start, the main menu and its screens, analytics and the ticker, as Player
-	/// runs them.
+	/// The start with and without the server, the main menu and its screens, analytics and the ticker, as Player runs
+	/// them.
 	/// </summary>
 	[Collection("Engine")]
 	public class MenuJobTests
@@ -24,6 +24,23 @@ namespace LanleLia.Tests
 				Assert.Contains("== screen MainMenu", session.FirstScreen);
 				session.Run("wait 1");
 				Assert.Contains("SetOneSignalID", session.Log);
+			}
+		}
+
+		[Fact]
+		public void WithoutTheServerTheGameRunsAndKeepsTheFeedbackUntilTheServerAnswers()
+		{
+			var offline = new GameSession(server: false);
+			Assert.Contains("== screen MainMenu", offline.FirstScreen);
+			offline.Run("tap FeedbackClick", "tap NoClick", "toggle 2", "tap NextClick", "type Offline", "tap SendClick");
+			Assert.Contains("Thank you for your feedback!", offline.Show());
+			Assert.Contains("RpcClient: no answer", offline.Log);
+			offline.Dispose(keepData: true);
+
+			using (var online = new GameSession(dataPath: offline.DataPath))
+			{
+				online.Run("wait 1");
+				Assert.Contains("Comment: Offline", online.Log);
 			}
 		}
 
