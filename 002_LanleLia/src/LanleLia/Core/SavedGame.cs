@@ -108,7 +108,7 @@ namespace LanleLia.Core
 			_actions.Add(new TryActAction { Action = action, CardX = cardX, CardY = cardY });
 
 			var result =  base.TryAct(action, cardX, cardY);
-			if (State == GameState.LostByAction)
+			if (State == GameState.LostByAction || State == GameState.WonWholeGame)
 			{
 				ClearSavedState();
 			}
