@@ -168,6 +168,7 @@ namespace LanleLia.UI
 			_beingHidden = true;
 
 			SoundController.PlayMenuSound(MenuSoundType.NextScreen);
+			SavedGame.ClearSavedState();
 			AdController.IterateFullscreenAd().Done(shown => ScreenManager.ShowScreen(ScreenType.Results));
 		}
 

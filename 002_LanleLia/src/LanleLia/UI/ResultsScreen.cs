@@ -83,6 +83,7 @@ namespace LanleLia.UI
 
 			_beingHidden = true;
 			SoundController.PlayMenuSound(MenuSoundType.NextScreen);
+			Game.Current.Destroy();
 			// The next screen opens only after the fullscreen ad promise settles. The post-game
 			// popups are requested right away.
 			AdController.IterateFullscreenAd().Done(shown => { ScreenManager.ShowScreen(ScreenType.PreLevel); });
@@ -108,6 +109,7 @@ namespace LanleLia.UI
 
 			_beingHidden = true;
 			SoundController.PlayMenuSound(MenuSoundType.Close);
+			Game.Current.Destroy();
 			AdController.IterateFullscreenAd().Done(shown => { ScreenManager.ShowScreen(ScreenType.MainMenu); });
 			ShowPostGameScreens();
 		}
