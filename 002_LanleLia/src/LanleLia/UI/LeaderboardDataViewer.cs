@@ -141,6 +141,11 @@ namespace LanleLia.UI
     {
       if (Me != null && _maxPlace != 0)
       {
+        // A centring still waiting, or stopped by switching the object off, is done first so the
+        // rows are loaded around its place.
+        if (_pendingCentering != null)
+          CenterOnPlace(_pendingCentering.Value);
+
         // Scroll position 1 is the top, so place 0 is at the top and _maxPlace at the bottom.
         _centeredPlace = Mathf.RoundToInt((1 - _scroll.verticalNormalizedPosition) * _maxPlace);
 
@@ -184,16 +189,19 @@ namespace LanleLia.UI
     {
       if (_centeringCoroutine != null)
         StopCoroutine(_centeringCoroutine);
+      _pendingCentering = centering;
       _centeringCoroutine = StartCoroutine(_CenterOnPlace(centering));
     }
 
     private Coroutine _centeringCoroutine;
+    private LeaderboardCentering? _pendingCentering;
 
     private IEnumerator _CenterOnPlace(LeaderboardCentering centering)
     {
       // Centering on the top only needs the maximum place; centering on me also needs Me.
       while (Me == null && centering == LeaderboardCentering.Me || _maxPlace == 0)
         yield return null;
+      _pendingCentering = null;
 
       var place = centering == LeaderboardCentering.Me ? Me.Position : 1;
       if (place > _maxPlace)
