@@ -100,6 +100,14 @@ namespace LanleLia.Core
 			_lastRoundTimeSinceStartup = Time.realtimeSinceStartup;
 		}
 		
+		/// <summary>
+		/// Drops the last recorded round, which save-me has put back into play.
+		/// </summary>
+		public static void RoundRevived()
+		{
+			_currentGameRoundInfos.RemoveAt(_currentGameRoundInfos.Count - 1);
+		}
+
 		public static void EndGame(string looseReasonKey)
 		{
 			// A game with no rounds is not stored, since best-game and best-round lookups assume

@@ -40,9 +40,20 @@ namespace LanleLia.Core
 			return result;
 		}
 
+		public override void SaveMe()
+		{
+			// A lost round that save-me puts back into play is recorded again, with its final figures, when it ends.
+			var lost = State != GameState.Playing;
+			base.SaveMe();
+			if (lost && State == GameState.Playing)
+			{
+				GameStatistics.RoundRevived();
+			}
+		}
+
 		private void CheckComplete()
 		{
-			// Any state other than InProcess counts as a finished round.
+			// Any state other than Playing counts as a finished round.
 			if (State != GameState.Playing)
 			{
 				GameStatistics.RoundComplete();
