@@ -2,18 +2,10 @@
 namespace Billing
 {
     /// <summary>
-    /// The store's answer: unpaid, unless a test says otherwise.
+    /// The store's answer: always unpaid.
     /// </summary>
     public static class BillingStore
     {
-        public static bool IsPaid { get; private set; }
-
-        /// <summary>
-        /// For tests only: nothing in the start or the game calls it.
-        /// </summary>
-        public static void SetPaidForTest(bool paid)
-        {
-            IsPaid = paid;
-        }
+        public static bool IsPaid => false;
     }
 }

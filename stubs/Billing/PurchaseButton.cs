@@ -17,7 +17,7 @@ namespace Billing
         public UnityEvent onPurchaseFailed = new UnityEvent();
 
         /// <summary>
-        /// What the buy button calls. Fails unless a test has set the store paid.
+        /// What the buy button calls. Fails, as the store answers unpaid.
         /// </summary>
         public void Purchase()
         {

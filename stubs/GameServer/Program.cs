@@ -5,17 +5,13 @@ using System.Threading;
 namespace GameServer
 {
     /// <summary>
-    /// Starts the server on http://localhost:7580/ (or the port after --port) and runs until Ctrl+C.
+    /// Starts the server on http://localhost:7580/, the port the game calls, and runs until Ctrl+C.
     /// </summary>
     public static class Program
     {
-        public static void Main(string[] args)
+        public static void Main()
         {
             var port = Server.DefaultPort;
-            var portIndex = Array.IndexOf(args, "--port");
-            if (portIndex >= 0 && portIndex + 1 < args.Length)
-                port = int.Parse(args[portIndex + 1]);
-
             var server = new Server();
             server.Start(port);
             Console.WriteLine("Game server stand-in listening on http://localhost:" + port + "/ (Ctrl+C stops it)");

@@ -28,7 +28,6 @@ namespace GameServer
         private static readonly BinarySerializer _serializer = new BinarySerializer();
 
         private readonly Dictionary<string, PlayerRecord> _players = new Dictionary<string, PlayerRecord>();
-        private readonly List<string> _feedback = new List<string>();
         private HttpListener _listener;
         private Thread _thread;
 
@@ -139,12 +138,8 @@ namespace GameServer
                 case "GetMaxLeaderboardPlace":
                     // (type, friends, level)
                     return Board(player, args).Length;
-                case "GetUtcTimeTicks":
-                    return DateTime.UtcNow.Ticks;
                 case "GetAdInterval":
                     return AdInterval;
-                case "GetFriendProgress":
-                    return new Dictionary<int, string[]>();
                 case "SetOneSignalID":
                     player.OneSignalId = (string)args[0];
                     return null;
@@ -154,7 +149,6 @@ namespace GameServer
                     return null;
                 case "SendFeedback":
                     var feedback = "Feedback from " + player.Id + ": " + args[0] + Environment.NewLine + args[1];
-                    _feedback.Add(feedback);
                     Console.WriteLine(feedback);
                     return null;
                 case "ResetProgress":

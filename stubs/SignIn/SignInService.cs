@@ -32,11 +32,6 @@ namespace SignIn
         public string PlayerId { get; private set; }
 
         /// <summary>
-        /// The player's name on the network; null while logged out.
-        /// </summary>
-        public string PlayerName { get; private set; }
-
-        /// <summary>
         /// Network ids of the player's friends; a local player has none.
         /// </summary>
         public string[] FriendIds { get; private set; }
@@ -53,7 +48,6 @@ namespace SignIn
                 IsLoggingIn = false;
                 IsLoggedIn = true;
                 PlayerId = NetworkName + "-local";
-                PlayerName = "Local player";
                 if (done != null)
                 {
                     done(true);
@@ -66,7 +60,6 @@ namespace SignIn
             Debug.Log("[" + NetworkName + "] logout");
             IsLoggedIn = false;
             PlayerId = null;
-            PlayerName = null;
         }
 
         /// <summary>

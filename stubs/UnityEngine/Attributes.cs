@@ -47,15 +47,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Names components that must be on the same GameObject. The types are in the public fields
-    /// m_Type0..m_Type2, as in Unity.
+    /// Names a component that must be on the same GameObject. The type is in the public field
+    /// m_Type0, as in Unity.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent)
         {

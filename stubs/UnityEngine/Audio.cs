@@ -1,5 +1,5 @@
 // Stands in for Unity's audio: AudioClip, AudioSource, AudioSettings and UnityEngine.Audio's mixer.
-// Nothing is heard; a source keeps its play position on the DSP clock and records what it played.
+// Nothing is heard; a source keeps its play position on the DSP clock.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -39,16 +39,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
 
         /// <summary>
-        /// The last clip started by Play or PlayOneShot (stand-in record).
-        /// </summary>
-        public AudioClip LastPlayed { get; private set; }
-
-        /// <summary>
-        /// How many times Play or PlayOneShot was called (stand-in record).
-        /// </summary>
-        public int PlayCount { get; private set; }
-
-        /// <summary>
         /// Play position in seconds.
         /// </summary>
         public float time
@@ -68,7 +58,6 @@ namespace UnityEngine
             _playing = true;
             _paused = false;
             _startDsp = AudioSettings.dspTime;
-            Record(clip);
         }
 
         public void Pause()
@@ -91,14 +80,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
-            Record(clip);
             Debug.Log("Sound: " + (clip == null ? "none" : clip.name));
-        }
-
-        private void Record(AudioClip played)
-        {
-            LastPlayed = played;
-            PlayCount++;
         }
     }
 }
@@ -124,11 +106,6 @@ namespace UnityEngine.Audio
         public bool ClearFloat(string name)
         {
             return _values.Remove(name);
-        }
-
-        public bool GetFloat(string name, out float value)
-        {
-            return _values.TryGetValue(name, out value);
         }
     }
 

@@ -1,6 +1,6 @@
 // Stands in for Unity's rendering types: textures, sprites, materials, renderers, cameras, canvases, shaders.
-// Nothing is drawn; textures and sprites are blank placeholders and the rest keep the values set on them.
-using System.Collections.Generic;
+// Nothing is drawn; textures, sprites, materials and property blocks are blank placeholders and the rest keep
+// the values set on them.
 
 namespace UnityEngine
 {
@@ -129,122 +129,66 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A material: a name and the colour and vector properties set on it. A copy made by
-    /// Instantiate or the copy constructor has its own properties.
+    /// A material: a name; the colour and vector properties set on it are not kept.
     /// </summary>
     public class Material : Object
     {
-        private Dictionary<string, Color> _colors = new Dictionary<string, Color>();
-        private Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
-        // The material whose dictionaries these are; differs after a field-by-field copy, which
-        // then takes its own dictionaries on the first write.
-        private Material _owner;
-
         /// <summary>
         /// Placeholder asset constructor (a material named by an asset file, or one with no file).
         /// </summary>
         public Material()
         {
-            _owner = this;
         }
 
         public Material(Material source)
         {
-            _owner = this;
             name = source.name;
-            _colors = new Dictionary<string, Color>(source._colors);
-            _vectors = new Dictionary<string, Vector4>(source._vectors);
         }
 
         public void SetColor(string name, Color value)
         {
-            Own();
-            _colors[name] = value;
         }
 
         public void SetVector(string name, Vector4 value)
         {
-            Own();
-            _vectors[name] = value;
-        }
-
-        private void Own()
-        {
-            if (!ReferenceEquals(_owner, this))
-            {
-                _owner = this;
-                _colors = new Dictionary<string, Color>(_colors);
-                _vectors = new Dictionary<string, Vector4>(_vectors);
-            }
         }
     }
 
     /// <summary>
-    /// Per-renderer shader values, applied through Renderer.SetPropertyBlock.
+    /// Per-renderer shader values, applied through Renderer.SetPropertyBlock; the values set on
+    /// it are not kept.
     /// </summary>
     public sealed class MaterialPropertyBlock
     {
-        private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
-        private readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
-
         public void Clear()
         {
-            _colors.Clear();
-            _textures.Clear();
         }
 
         public void SetColor(string name, Color value)
         {
-            _colors[name] = value;
         }
 
         public void SetTexture(string name, Texture value)
         {
-            _textures[name] = value;
-        }
-
-        internal void CopyTo(MaterialPropertyBlock target)
-        {
-            target.Clear();
-            foreach (KeyValuePair<string, Color> pair in _colors)
-            {
-                target._colors[pair.Key] = pair.Value;
-            }
-
-            foreach (KeyValuePair<string, Texture> pair in _textures)
-            {
-                target._textures[pair.Key] = pair.Value;
-            }
         }
     }
 
     /// <summary>
-    /// Base of the renderers: sorting layer, material and property block are kept.
+    /// Base of the renderers: sorting layer and material are kept; a property block keeps nothing.
     /// </summary>
     public class Renderer : Component
     {
-        private MaterialPropertyBlock _propertyBlock;
-
         public string sortingLayerName { get; set; } = "Default";
 
         public Material material { get; set; }
 
         public void GetPropertyBlock(MaterialPropertyBlock dest)
         {
-            if (_propertyBlock == null)
-            {
-                dest.Clear();
-            }
-            else
-            {
-                _propertyBlock.CopyTo(dest);
-            }
+            dest.Clear();
         }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
-            _propertyBlock = new MaterialPropertyBlock();
-            properties.CopyTo(_propertyBlock);
         }
     }
 

@@ -15,24 +15,13 @@ namespace UnityEngine
         [NonSerialized]
         private HashSet<string> _triggers = new HashSet<string>();
         [NonSerialized]
-        private List<string> _triggerHistory = new List<string>();
-        [NonSerialized]
         private bool _playing;
         private Dictionary<string, List<string>> _messages = new Dictionary<string, List<string>>();
         private List<string> _enableMessages = new List<string>();
 
-        /// <summary>
-        /// Every trigger set so far, in order (for the start and tests).
-        /// </summary>
-        public IReadOnlyList<string> TriggerHistory
-        {
-            get { return _triggerHistory; }
-        }
-
         public void SetTrigger(string name)
         {
             _triggers.Add(name);
-            _triggerHistory.Add(name);
             if (_messages.TryGetValue(name, out List<string> messages))
             {
                 foreach (string message in messages)

@@ -54,16 +54,6 @@ namespace UnityEngine
         {
             return _gameObject.GetComponentsInChildren<T>(includeInactive);
         }
-
-        public void SendMessage(string methodName)
-        {
-            _gameObject.SendMessage(methodName, null);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            _gameObject.SendMessage(methodName, value);
-        }
     }
 
     /// <summary>

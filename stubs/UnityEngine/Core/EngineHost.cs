@@ -116,7 +116,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Gives SceneManager.LoadScene/LoadSceneAsync(name) the action that creates the scene's
+        /// Gives SceneManager.LoadSceneAsync(name) the action that creates the scene's
         /// objects. Build objects inactive (or under an inactive root), fill their fields, then
         /// activate them, so Awake sees the fields set, as with a scene file.
         /// </summary>
@@ -141,15 +141,6 @@ namespace UnityEngine
                 prefab.AddComponent(type);
             }
             return prefab;
-        }
-
-        /// <summary>
-        /// Sends OnApplicationPause(paused) to every enabled behaviour, as when the app goes to
-        /// the background (true) or comes back (false).
-        /// </summary>
-        public static void SendApplicationPause(bool paused)
-        {
-            SendToEnabled("OnApplicationPause", paused);
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 namespace UnityEngine
 {
     /// <summary>
-    /// Player preferences: ints, floats and strings by key, kept in
+    /// Player preferences: ints and strings by key, kept in
     /// Application.persistentDataPath/PlayerPrefs.json. Read on first use, written on every
     /// change.
     /// </summary>
@@ -19,7 +19,6 @@ namespace UnityEngine
         private class Data
         {
             public Dictionary<string, int> Ints = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats = new Dictionary<string, float>();
             public Dictionary<string, string> Strings = new Dictionary<string, string>();
         }
 
@@ -57,23 +56,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Prefs.Floats.TryGetValue(key, out float value) ? value : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            Prefs.Floats[key] = value;
-            Save();
-        }
-
         public static string GetString(string key)
         {
             return GetString(key, string.Empty);
@@ -93,7 +75,7 @@ namespace UnityEngine
 
         public static bool HasKey(string key)
         {
-            return Prefs.Ints.ContainsKey(key) || Prefs.Floats.ContainsKey(key) || Prefs.Strings.ContainsKey(key);
+            return Prefs.Ints.ContainsKey(key) || Prefs.Strings.ContainsKey(key);
         }
 
         public static void DeleteKey(string key)
@@ -130,7 +112,6 @@ namespace UnityEngine
         private static void Remove(string key)
         {
             Prefs.Ints.Remove(key);
-            Prefs.Floats.Remove(key);
             Prefs.Strings.Remove(key);
         }
     }

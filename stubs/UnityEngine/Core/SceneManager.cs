@@ -8,15 +8,8 @@ namespace UnityEngine.SceneManagement
     {
         /// <summary>
         /// Loads the scene at the start of the next frame: the objects of the current scene (not
-        /// kept by DontDestroyOnLoad) are destroyed, then the scene's builder runs.
-        /// </summary>
-        public static void LoadScene(string sceneName)
-        {
-            LoadSceneAsync(sceneName);
-        }
-
-        /// <summary>
-        /// As LoadScene; the returned operation is done once the scene is built.
+        /// kept by DontDestroyOnLoad) are destroyed, then the scene's builder runs. The returned
+        /// operation is done once the scene is built.
         /// </summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

@@ -71,11 +71,6 @@ namespace UnityEngine
             get { return _children.Count; }
         }
 
-        public Transform GetChild(int index)
-        {
-            return _children[index];
-        }
-
         public void SetParent(Transform parent)
         {
             SetParent(parent, true);

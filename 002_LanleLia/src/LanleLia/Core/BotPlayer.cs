@@ -312,7 +312,7 @@ namespace LanleLia.Core
 					}
 				}
 
-				// Outside Play, or when disabled, polls every 0.1 s instead of the click interval.
+				// Outside Playing, or when disabled, polls every 0.1 s instead of the click interval.
 				yield return new WaitForSeconds(Enabled && Game.Current.State == GameState.Playing ? CardClickInterval : 0.1f);
 			}
 

@@ -277,7 +277,7 @@ namespace LanleLia.UI
                 _instance._ruleDisplay.ChangeRule();
             }
 
-            // Valid gets no feedback; Success flashes green, and every other result flashes red
+            // NoAction gets no feedback; Success flashes green, and every other result flashes red
             // with a fail vibration.
             if (result != GameActResult.NoAction)
             {

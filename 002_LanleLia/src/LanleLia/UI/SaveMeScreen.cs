@@ -54,7 +54,7 @@ namespace LanleLia.UI
 				ruleTransform.anchoredPosition = _rulePrefab.GetComponent<RectTransform>().anchoredPosition;
 
 				var ruleDisplay = ruleObj.GetComponent<SaveMeScreenRule>();
-				// Rules before the current index are Done and rules after it are New.
+				// Rules before the current index are Prev and rules after it are Next.
 				var type = Game.Current.RuleIndex == i ? SaveMeScreenRule.Type.Current : Game.Current.RuleIndex < i ? SaveMeScreenRule.Type.Next : SaveMeScreenRule.Type.Prev;
 				ruleDisplay.SetData(i + 1, rule.DescriptionText, type);
 

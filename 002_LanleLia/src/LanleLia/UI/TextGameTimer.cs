@@ -30,7 +30,7 @@ namespace LanleLia.UI
             var wait = new WaitForSeconds(0.1f);
             while (true)
             {
-                // The text only updates in the Normal state, so the last shown value stays frozen
+                // The text only updates in the Playing state, so the last shown value stays frozen
                 // while the game is in any other state.
                 if (Game.Current.State == GameState.Playing)
                 {
