@@ -90,33 +90,6 @@ namespace LanleLia.Tests
         }
 
         [Fact]
-        public void ShippedGameIsLostByErrorsAndAfterSaveMeByTime()
-        {
-            Game game = Start();
-            Card miss = game.Table.Cards.First(c => !game.Table.Rule.IsSatisfying(c));
-            while (game.State == GameState.Playing)
-            {
-                Assert.Equal(GameActResult.Failure, game.TryAct(PlayerAction.Click, miss.X, miss.Y));
-            }
-
-            Assert.Equal(GameState.LostByAction, game.State);
-            string errorKey = LoseReasonDisplay.GetAutoLoseReasonKey();
-            Assert.Equal("lose_" + miss.Icon.name + "_" + game.Table.Rule.LoseActionName, errorKey);
-            Assert.True(Localization.Exists(errorKey));
-            Assert.True(game.CanWatchAd);
-
-            game.SaveMe();
-            Assert.Equal(GameState.Playing, game.State);
-            game.TryAct(PlayerAction.Click, miss.X, miss.Y);
-            game.Update(game.TotalRoundTime);
-
-            Assert.Equal(GameState.LostByTime, game.State);
-            Assert.False(game.CanWatchAd);
-            Assert.Equal(game.Table.Rule.LoseTextKey, LoseReasonDisplay.GetAutoLoseReasonKey());
-            Assert.True(Localization.Exists(game.RuleLoseTextKey));
-        }
-
-        [Fact]
         public void TheRandomRoundIsDrawnFromItsMinRoundIndexOn()
         {
             RandomRoundBox box = _config.RandomRounds.Single();

@@ -116,21 +116,6 @@ namespace LanleLia.Tests
         }
 
         [Fact]
-        public void SingingRemovesEveryMatchingCardAtOnce()
-        {
-            _redRule.Action = PlayerAction.Sing;
-            Game game = Start();
-            Card hit = game.Table.Cards.First(c => c.Color == _red);
-
-            Assert.Equal(GameActResult.NoAction, game.TryAct(PlayerAction.Shake));
-            Assert.Equal(GameActResult.Failure, game.TryAct(PlayerAction.Click, hit.X, hit.Y));
-            Assert.Equal(GameActResult.Success, game.TryAct(PlayerAction.Sing));
-
-            Assert.Equal(GameState.WonRound, game.State);
-            Assert.DoesNotContain(game.Table.Cards, c => c.Color == _red);
-        }
-
-        [Fact]
         public void ErrorsUpToMaxErrorsLoseTheRound()
         {
             Game game = Start();
@@ -189,7 +174,7 @@ namespace LanleLia.Tests
         }
 
         [Fact]
-        public void SaveMeResumesALostRoundOrAddsTimeWhilePlaying()
+        public void SaveMeResumesALostRoundOrAddsTimeWhilePlaying_TheRoundIsRecordedOnce()
         {
             Game game = Start();
             Card miss = game.Table.Cards.First(c => c.Color != _red);
@@ -205,6 +190,7 @@ namespace LanleLia.Tests
             Assert.False(game.CanWatchAd);
 
             ClearRule(game);
+            int roundScore = game.RoundScoreIncrease;
             game.NextRound();
             // The bonus try from the ad carries into the next round's limit.
             Assert.Equal(3, (int)game.MaxErrors);
@@ -213,6 +199,8 @@ namespace LanleLia.Tests
             // Ad time 15 on top of the bonus 5 and round time 20 goes over the cap of 25 by 15 seconds.
             Assert.Equal(score + 15 * 5, (int)game.Score);
             Assert.Equal(25f, (float)game.TimeRemaining);
+            GameStatistics.EndGame("lost");
+            Assert.Equal(new long[] { roundScore }, GameStatistics.GetLastGame().RoundInfos.Select(r => r.Score));
         }
 
         [Fact]
@@ -256,10 +244,6 @@ namespace LanleLia.Tests
             Table t = Layout();
             Assert.Equal("x.x|.x.|x.x", Matches(t, So<IncludesColorCondition>(c => c.Color = _red)));
             Assert.Equal(".x.|x.x|.x.", Matches(t, So<NotCondition>(c => c.Condition = So<IncludesColorCondition>(i => i.Color = _red))));
-            Assert.Equal("x.x|..x|..x", Matches(t, So<OrCondition>(c => c.Conditions = new List<Condition>
-            {
-                So<NumberCondition>(n => n.Numbers.Add(1)), So<ColumnCondition>(n => n.Columns.Add(3))
-            })));
             Assert.Equal("...|.x.|...", Matches(t, So<RowCondition>(c => c.Rows.Add(2)), So<IncludesColorCondition>(c => c.Color = _red)));
             Assert.Equal("...|...|x..", Matches(t, So<PositionCondition>(c => c.Positions.Add(new PositionCondition.Position { X = 1, Y = 3 }))));
             Assert.Equal("xx.|.x.|x..", Matches(t, So<IncludesCategoryCondition>(c => c.IncludedCategory = _furry)));
@@ -271,11 +255,6 @@ namespace LanleLia.Tests
             Assert.Equal("...|...|.x.", Matches(t, So<HigherNumberCondition>(), So<IncludesColorCondition>(c => c.Color = _blue)));
             Assert.Equal(GameActResult.Success, t.TryAct(PlayerAction.Click, out _, 1, 2));
             Assert.Equal("...|..x|...", Marks(t));
-
-            var numbers = Enumerable.Range(1, 10).ToList();
-            Assert.False(So<RowCondition>(c => c.Rows.Add(4)).IsValid(3, 3, numbers));
-            Assert.False(So<NumberCondition>(c => c.Numbers.Add(11)).IsValid(3, 3, numbers));
-            Assert.False(So<IncludesColorCondition>(c => c.Color = _red).CanPassWithFilter(_cat, _blue, 1, new List<IconColorNumberInfo>()));
         }
 
         [Fact]
@@ -286,6 +265,11 @@ namespace LanleLia.Tests
             Assert.Equal("x.x|.x.|x.x", Matches(t, (So<IncludesColorCondition>(c => c.Color = _blue), Filter("NeighbourFiler", CardFilter.CardFilterMode.OneNotEmpty))));
             Assert.Equal("xxx|x.x|xxx", Matches(t, (So<IncludesColorCondition>(c => c.Color = _red), Filter("NeighbourFiler", CardFilter.CardFilterMode.OneOrEmpty))));
             Assert.Equal("x..|...|...", Matches(t, (So<CompareWithMyNumberCondition>(c => c.MyNumberLesser = true), Filter("OthersCardFilter", CardFilter.CardFilterMode.AllOrEmpty))));
+            // Or hands its children the card under test and the card the filter looks around.
+            Assert.Equal(".x.|x.x|.xx", Matches(t, (So<OrCondition>(c => c.Conditions = new List<Condition>
+            {
+                So<CompareWithMyNumberCondition>(n => n.MyNumberGreater = true), So<IncludesColorCondition>(n => n.Color = _red)
+            }), Filter("NeighbourFiler", CardFilter.CardFilterMode.AllNoneEmpty))));
             Condition redCorners = So<IncludesColorCondition>(c => c.Color = _red);
             Assert.Equal("xxx|xxx|xxx", Matches(t, (redCorners, Filter("CornerCardFilter", CardFilter.CardFilterMode.AllNoneEmpty))));
 

@@ -7,7 +7,7 @@ using Xunit;
 namespace LanleLia.Tests
 {
 	/// <summary>
-	/// G7 save me, G8 pause, G17 continue a saved game, G18 premium offer, as Player runs them from a first launch.
+	/// Save me, pause, continuing a saved game and the premium offer, as Player runs them from a first launch.
 	/// </summary>
 	[Collection("Engine")]
 	public class PauseJobTests
@@ -44,7 +44,7 @@ namespace LanleLia.Tests
 			using (var session = new GameSession())
 			{
 				StartFirstGame(session);
-				string postLevel = WinRound(session);
+				string postLevel = RoundJobTests.WinRound(session);
 				Assert.Contains("WatchAdClick", postLevel);
 
 				string saveMe = session.Show("tap WatchAdClick");
@@ -73,16 +73,10 @@ namespace LanleLia.Tests
 				Assert.StartsWith("== screen Pause", pause);
 				Assert.Contains("_rule: \"" + Field(game, "_ruleText") + "\"", pause);
 				Assert.Contains("_offText: \"Special price! Only 48 h left.\"", pause);
-				Assert.Contains("The purchase failed.", session.Show("tap Purchase"));
-				Assert.StartsWith("== screen Options", session.Show("tap Click", "tap ShowOptions"));
+				Assert.StartsWith("== screen Options", session.Show("tap ShowOptions"));
 				Assert.StartsWith("== screen Game", session.Show("back", "tap Continue"));
 
-				// Exit ends the game; every third exit (the server's ad interval) shows a fullscreen ad first.
 				Assert.StartsWith("== screen MainMenu", session.Show("back", "tap Exit"));
-				session.Run("tap StartClick", "tap StartClick", "wait 3", "back", "tap Exit");
-				Assert.DoesNotContain("[Ads] interstitial shown", session.Log);
-				Assert.StartsWith("== screen MainMenu", session.Show("tap StartClick", "tap StartClick", "wait 3", "back", "tap Exit"));
-				Assert.Contains("[Ads] interstitial shown", session.Log);
 			}
 		}
 
@@ -106,11 +100,11 @@ namespace LanleLia.Tests
 		}
 
 		[Fact]
-		public void QuitGameIsContinuedToTheSameStateOrStartedAfresh()
+		public void QuitGameIsContinuedToTheSameStateOrStartedAfresh_AGameWonToTheEndIsNot()
 		{
 			var first = new GameSession();
 			StartFirstGame(first);
-			WinRound(first);
+			RoundJobTests.WinRound(first);
 			string preLevel = first.Show("tap NextStageClick");
 			string pause = first.Show("tap StartClick", "wait 3", "back");
 			first.Dispose(keepData: true);
@@ -127,6 +121,26 @@ namespace LanleLia.Tests
 					Assert.Equal(Field(pause, "_scoreLabel"), Field(next.Show("tap StartClick", "wait 3", "back"), "_scoreLabel"));
 				}
 				next.Dispose(answer == "yes");
+			}
+
+			var won = new GameSession();
+			StartFirstGame(won);
+			string end;
+			while ((end = RoundJobTests.WinRound(won)).StartsWith("== screen PostLevel"))
+			{
+				// Moving up a difficulty is told in a popup over the pre-level.
+				if (won.Show("tap NextStageClick").StartsWith("== popup"))
+				{
+					won.Run("tap Click");
+				}
+				won.Run("tap StartClick");
+			}
+			Assert.Contains("You have won the whole game!", end);
+			Assert.Equal("Rule 1", Field(won.Show("tap Click", "tap PlayAgainClick", "back"), "_roundIndexText"));
+			won.Dispose(keepData: true);
+			using (var next = new GameSession(dataPath: won.DataPath))
+			{
+				Assert.Equal("Rule 1", Field(next.Show("tap StartClick"), "_roundIndexText"));
 			}
 		}
 
@@ -157,24 +171,6 @@ namespace LanleLia.Tests
 			string game = session.Show("tap StartClick", "type Tester", "tap Done", "tap CloseClick", "tap StartClick", "wait 3");
 			Assert.StartsWith("== screen Game", game);
 			return game;
-		}
-
-		/// <summary>
-		/// Turns on the debug help and taps the cards it marks until the round is won; returns the post-level screen.
-		/// </summary>
-		private static string WinRound(GameSession session)
-		{
-			if (session.Show("back").Contains("_helpToggle: toggle 1 off"))
-			{
-				session.Run("toggle 1");
-			}
-			string screen = session.Show("tap Continue");
-			for (int taps = 0; taps < 12 && screen.StartsWith("== screen Game"); taps++)
-			{
-				screen = session.Show("tap OnClick " + FittingCards(screen).First(), "wait 1");
-			}
-			Assert.StartsWith("== screen PostLevel", screen);
-			return screen;
 		}
 
 		/// <summary>

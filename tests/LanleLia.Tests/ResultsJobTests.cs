@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using LanleLia.Core;
 using LanleLia.Player;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,8 +12,8 @@ using Xunit;
 namespace LanleLia.Tests
 {
 	/// <summary>
-	/// G9 results, G10 leaderboard, G11 statistics, G15 feedback and rating, G16 share, as Player runs them:
-	/// the first game lost by wrong taps, then the screens reached from its results.
+	/// Results, leaderboard, statistics, feedback and rating, and share, as Player runs them: mostly the first game
+	/// lost by wrong taps, then the screens reached from its results.
 	/// </summary>
 	[Collection("Engine")]
 	public class ResultsJobTests
@@ -38,17 +39,52 @@ namespace LanleLia.Tests
 		}
 
 		[Fact]
+		public void CompleteEndsTheGameAtItsResults_AFullscreenAdOnEveryThirdStep()
+		{
+			using (var session = new GameSession())
+			{
+				RoundJobTests.ToGame(session);
+				for (int round = 2; round <= 3; round++)
+				{
+					RoundJobTests.WinRound(session);
+					Assert.Contains("_roundIndexText: \"Rule " + round + "\"", session.Show("tap NextStageClick"));
+					session.Run("tap StartClick");
+				}
+				Assert.DoesNotContain("[Ads] interstitial shown", session.Log);
+
+				RoundJobTests.WinRound(session);
+				string results = session.Show("tap CompleteClick");
+				Assert.Contains("[Ads] interstitial shown", session.Log);
+				Assert.Contains("_totalScoreText: \"" + (int)Game.Current.Score + "\"", results);
+				Assert.Contains("SetMyScore({ " + (int)Game.Current.Score + " : System.Int64 }", session.Log);
+
+				// The completed game is over: Play again starts a new one, whose own figures its results show.
+				Assert.Contains("_roundIndexText: \"Rule 1\"", session.Show("tap PlayAgainClick", "back"));
+				session.Run("tap StartClick");
+				Assert.Contains("_stageText: \"Stage 1\"", LoseGame(session));
+				Assert.StartsWith("== screen PreLevel", session.Show("tap MenuClick", "tap StartClick"));
+			}
+		}
+
+		[Fact]
 		public void LeaderboardListsAllTimeAndFriendsFromTheServer()
 		{
 			using (var session = new GameSession())
 			{
-				SendAsAnotherPlayer(new RpcCall("SetNameAndIcon", null, new object[] { "Rival", "Icon2" }),
+				SendAsAnotherPlayer("results-tests-rival", new RpcCall("SetNameAndIcon", null, new object[] { "Rival", "Icon2" }),
 					new RpcCall("SetMyScore", null, new object[] { 1000000L, 0 }));
+				// Nine more players between Rival and the player put the player at place 11, below the first screen of rows.
+				for (int i = 2; i <= 10; i++)
+				{
+					SendAsAnotherPlayer("results-tests-rival" + i, new RpcCall("SetMyScore", null, new object[] { 100000L + i, 0 }));
+				}
 				LoseFirstGame(session);
 
+				// On opening, the all-time board shows the rows around the player, not the top.
 				string allTime = session.Show("tap LeaderboardClick");
-				Assert.Contains("_nameLabel: \"Rival\"", allTime);
+				Assert.Contains("_placeLabel: \"11\"", allTime);
 				Assert.Contains("_nameLabel: \"Tester\"", allTime);
+				Assert.DoesNotContain("_nameLabel: \"Rival\"", allTime);
 				Assert.Contains("_nameLabel: \"Rival\"", session.Show("tap TopClick"));
 				// Without a login the friends board offers the login instead of a list.
 				Assert.DoesNotContain("_nameLabel", session.Show("tap FriendsClick"));
@@ -219,9 +255,9 @@ namespace LanleLia.Tests
 		/// <summary>
 		/// Calls the server stand-in as another device would, encoded as the game encodes them.
 		/// </summary>
-		private static void SendAsAnotherPlayer(params RpcCall[] calls)
+		private static void SendAsAnotherPlayer(string deviceId, params RpcCall[] calls)
 		{
-			var message = new RpcMessage { DeviceId = "results-tests-rival" };
+			var message = new RpcMessage { DeviceId = deviceId };
 			message.RpcCalls.AddRange(calls);
 			using (var http = new HttpClient())
 			{

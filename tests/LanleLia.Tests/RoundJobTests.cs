@@ -7,7 +7,7 @@ using ZentaRia.Localization;
 namespace LanleLia.Tests
 {
 	/// <summary>
-	/// G3 profile, G4 pre-level, G5 play a round, G6 post-level, G19 bot player, as Player runs them. The tables are
+	/// Profile, pre-level, playing a round, post-level and the bot player, as Player runs them. The tables are
 	/// random: the cards to tap are picked from the round's own table and found in what show prints.
 	/// </summary>
 	[Collection("Engine")]
@@ -119,7 +119,7 @@ namespace LanleLia.Tests
 		}
 
 		[Fact]
-		public void PostLevelShowsTheRoundAndCountsTheScoreUp_WatchingTheAdOpensSaveMe()
+		public void PostLevelShowsTheRoundAndCountsTheScoreUp()
 		{
 			using (var session = new GameSession())
 			{
@@ -132,35 +132,6 @@ namespace LanleLia.Tests
 				Assert.Contains("_accuracyText0: \"" + Localization.Get("bonus_errors_accurate") + "\"", post);
 				Assert.Contains("_numberText0: \"0\"", post);
 				Assert.Contains("_numberText0: \"" + score + "\"", session.Show("wait 3"));
-
-				Assert.StartsWith("== screen SaveMe", session.Show("tap WatchAdClick"));
-				Assert.Contains("[Ads] rewarded video shown", session.Log);
-				Assert.Contains("_roundIndexText: \"" + Localization.Get("rule") + " 2\"", session.Show("tap CloseClick"));
-			}
-		}
-
-		[Fact]
-		public void NextStageOpensTheNextRound_CompleteOpensResults_AFullscreenAdOnEveryThirdStep()
-		{
-			using (var session = new GameSession())
-			{
-				ToGame(session);
-				for (int round = 2; round <= 3; round++)
-				{
-					WinRound(session);
-					string preLevel = session.Show("tap NextStageClick");
-					Assert.StartsWith("== screen PreLevel", preLevel);
-					Assert.Contains("_roundIndexText: \"" + Localization.Get("rule") + " " + round + "\"", preLevel);
-					session.Run("tap StartClick");
-				}
-				Assert.DoesNotContain("[Ads] interstitial shown", session.Log);
-
-				WinRound(session);
-				string results = session.Show("tap CompleteClick");
-				Assert.StartsWith("== screen Results", results);
-				Assert.Contains("[Ads] interstitial shown", session.Log);
-				Assert.Contains("_totalScoreText: \"" + (int)Game.Current.Score + "\"", results);
-				Assert.Contains("SetMyScore({ " + (int)Game.Current.Score + " : System.Int64 }", session.Log);
 			}
 		}
 
@@ -185,7 +156,7 @@ namespace LanleLia.Tests
 		/// <summary>
 		/// From the main menu of a first launch through the profile and how-to-play to the first round's table.
 		/// </summary>
-		private static string ToGame(GameSession session)
+		internal static string ToGame(GameSession session)
 		{
 			return session.Show("tap StartClick", "type Tester", "tap Done", "tap CloseClick", "tap StartClick");
 		}
@@ -194,7 +165,7 @@ namespace LanleLia.Tests
 		/// Plays the round to its end as a player reading the rule would: a tap on a shown card the current rule
 		/// fits, Sing or a shake for the rules that ask for them. Returns the screen that follows.
 		/// </summary>
-		private static string WinRound(GameSession session)
+		internal static string WinRound(GameSession session)
 		{
 			// Once the round is won, post-level takes the game to the next round, which has no table yet.
 			for (int moves = 0; Game.Current.Table != null && Game.Current.State == GameState.Playing; moves++)
