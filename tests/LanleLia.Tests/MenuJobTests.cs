@@ -90,7 +90,7 @@ namespace LanleLia.Tests
 		{
 			using (var session = new GameSession())
 			{
-				session.Run("tap StartClick", "type Tester", "tap Done", "tap CloseClick", "tap StartClick");
+				RoundJobTests.ToGame(session);
 				Assert.Matches("_rule: \"[A-Z]", session.Show("back"));
 				string language = session.Show("tap ShowOptions", "tap LanguageSwitchClick", "tap Click 2");
 				Assert.Matches("Click 2\\s+_checkmarkImage: image\\s+_namesText: \"Русский\"", language);
@@ -138,7 +138,8 @@ namespace LanleLia.Tests
 			using (var session = new GameSession())
 			{
 				session.Run("tap FeedbackClick", "tap NoClick", "toggle 1", "tap NextClick", "type slow", "tap SendClick", "tap Click yes");
-				session.Run("tap StartClick", "type Tester", "tap Done", "tap CloseClick", "tap StartClick", "back", "toggle 1", "tap Continue");
+				RoundJobTests.ToGame(session);
+				session.Run("back", "toggle 1", "tap Continue");
 				Match fitting;
 				for (int tap = 0; tap < 20 && (fitting = Regex.Match(session.Run("show"), "OnClick (\\d+)\\s+(?:_\\w+: .*\\s+)*?_tapableLabel: \"\\+\"")).Success; tap++)
 				{

@@ -168,7 +168,8 @@ namespace LanleLia.Tests
 		/// </summary>
 		private static string StartFirstGame(GameSession session)
 		{
-			string game = session.Show("tap StartClick", "type Tester", "tap Done", "tap CloseClick", "tap StartClick", "wait 3");
+			RoundJobTests.ToGame(session);
+			string game = session.Show("wait 3");
 			Assert.StartsWith("== screen Game", game);
 			return game;
 		}

@@ -184,7 +184,7 @@ namespace LanleLia.Tests
 		/// </summary>
 		private static string LoseFirstGame(GameSession session)
 		{
-			session.Run("tap StartClick", "type Tester", "tap Done", "tap CloseClick", "tap StartClick");
+			RoundJobTests.ToGame(session);
 			return LoseGame(session);
 		}
 
