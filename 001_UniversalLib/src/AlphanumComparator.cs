@@ -6,10 +6,10 @@ public class AlphanumComparator : IComparer<string>
     public int Compare(string s1, string s2)
     {
         if (s1 == null)
-            return 0;
+            return s2 == null ? 0 : -1;
 
         if (s2 == null)
-            return 0;
+            return 1;
      
         int s1Length = s1.Length;
         int s2Length = s2.Length;
@@ -68,8 +68,8 @@ public class AlphanumComparator : IComparer<string>
             int result;
             if (char.IsDigit(chunk1[0]) && char.IsDigit(chunk2[0]))
             {
-                var thisNumericChunk = int.Parse(str1);
-                var thatNumericChunk = int.Parse(str2);
+                var thisNumericChunk = System.Numerics.BigInteger.Parse(str1);
+                var thatNumericChunk = System.Numerics.BigInteger.Parse(str2);
                 result = thisNumericChunk.CompareTo(thatNumericChunk);
             }
             else

@@ -380,6 +380,7 @@ namespace UniversalLib
             LastLiveUpdateTime = src.LastLiveUpdateTime;
             LastStaminaUpdateTime = src.LastStaminaUpdateTime;
             ExternalSkillSlots = src.ExternalSkillSlots;
+            GameRated = src.GameRated;
             LastFacebookInviteTime = src.LastFacebookInviteTime;
             InvitedFacebookFriendsIds = src.InvitedFacebookFriendsIds;
             RestoredProducts = src.RestoredProducts;
@@ -395,9 +396,9 @@ namespace UniversalLib
 
         public void AddExternalSkillSlot()
         {
-            // Caps bought slots at MaxSkills, so SkillSlots can reach 8 even though MaxSkills is
-            // 5.
-            ExternalSkillSlots = Math.Min(ExternalSkillSlots + 1, MaxSkills);
+            // Caps bought slots so that SkillSlots, the three base slots plus these, reaches
+            // MaxSkills at most.
+            ExternalSkillSlots = Math.Min(ExternalSkillSlots + 1, MaxSkills - MinSkillSlots);
         }
 
         #endregion

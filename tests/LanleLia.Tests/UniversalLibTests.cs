@@ -29,6 +29,10 @@ namespace LanleLia.Tests
             progress.Progress["level_2"] = new LevelProgressData("level_2", 30, false, false);
             progress.GoldAmount = 25;
             progress.AddConsumable(ConsumableType.ScoreBooster, 2);
+            // Three slots bought, one more than the two that lead from the base slots to the most skills.
+            progress.AddExternalSkillSlot();
+            progress.AddExternalSkillSlot();
+            progress.AddExternalSkillSlot();
             progress.CustomizeationShopItems.SetItem(ItemType.Character, IngameCurrencyPurchase.Girl);
             progress.CustomizeationShopItems.SetItem(ItemType.Hat, IngameCurrencyPurchase.GirlHatBandana);
             progress.SelectedSkills.Add(new SelectedSkill { Character = IngameCurrencyPurchase.Girl, LastModificationTime = new DateTime(2020, 1, 1), SelectedSkills = new List<string> { "old" } });
@@ -42,6 +46,7 @@ namespace LanleLia.Tests
             Assert.True(loaded.Progress["level_1"].FirstTimeRewardGiven);
             Assert.Equal(25, loaded.GoldAmount);
             Assert.Equal(2, loaded.GetConsumable(ConsumableType.ScoreBooster));
+            Assert.Equal(PlayerProgressBase.MaxSkills, loaded.SkillSlots);
             Assert.Equal(IngameCurrencyPurchase.GirlHatBandana, loaded.CustomizeationShopItems.GetItem(ItemType.Hat));
             SelectedSkill skills = Assert.Single(loaded.SelectedSkills);
             Assert.Equal(new[] { "Tornado", "Ripper" }, skills.SelectedSkills);
@@ -156,6 +161,8 @@ namespace LanleLia.Tests
             Assert.Equal(new object[] { 120L, "name", LeaderboardType.FriendAllTime, null }, loadedCall.Args.Select(a => a.Arg));
             Assert.Equal(call.ID, loaded.RpcResponses[0].CallID);
             Assert.Equal(42, loaded.RpcResponses[0].Result.Arg);
+            // A type from neither the core library nor UniversalLib is found among the loaded assemblies.
+            Assert.Equal(ZentaRia.Utility.ServerController.ServerType.Local, new RpcCall("SetServer", null, new object[] { ZentaRia.Utility.ServerController.ServerType.Local }).Args[0].Arg);
         }
 
         [Fact]
@@ -202,11 +209,11 @@ namespace LanleLia.Tests
         [Fact]
         public void AlphanumComparator_OrdersNumbersByValue()
         {
-            var names = new List<string> { "item10", "item2", "a10", "item1", "a9zz" };
+            var names = new List<string> { "item10", "item2", "a10", "item12345678901234567890", "item1", "a9zz" };
 
             names.Sort(new AlphanumComparator());
 
-            Assert.Equal(new[] { "a9zz", "a10", "item1", "item2", "item10" }, names);
+            Assert.Equal(new[] { "a9zz", "a10", "item1", "item2", "item10", "item12345678901234567890" }, names);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ namespace UniversalLib.Messages
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
 
     [Serializable]
     public class RpcArgument
@@ -84,10 +85,11 @@ namespace UniversalLib.Messages
 
             Type type;
             // Type.GetType with a plain full name finds only types in the calling assembly or
-            // mscorlib; a null result makes the next line throw.
+            // mscorlib, so the other loaded assemblies are searched after it.
             if (!_typeCache.TryGetValue(this.TypeName, out type))
             {
-                _typeCache[this.TypeName] = type = Type.GetType(this.TypeName);
+                _typeCache[this.TypeName] = type = Type.GetType(this.TypeName) ??
+                    AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(this.TypeName)).FirstOrDefault(t => t != null);
             }
 
             if (type.IsEnum)
