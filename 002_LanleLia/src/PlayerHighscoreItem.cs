@@ -83,9 +83,9 @@ public class PlayerHighscoreItem : MonoBehaviour
         {
             PlayerIconCache.Get(playerIconUri, tex =>
             {
-                // The callback may run after this row is destroyed, so the image is checked before
-                // use.
-                if (_playerIcon != null)
+                // The callback may run after this row is destroyed or set for another player, so
+                // both are checked before use.
+                if (_playerIcon != null && _prevPlace == place && _prevPlayerName == playerName)
                 {
                     _playerIcon.texture = tex;
                     _playerIcon.uvRect = new Rect(0, 0, 1, 1);

@@ -19,9 +19,10 @@ namespace RSG
         IPromise Then(Action onResolved);
 
         /// <summary>
-        /// Ends the chain: runs onResolved on resolution; a rejection or a thrown exception is logged.
+        /// Ends the chain: runs onResolved on resolution; a rejection goes to onRejected, or is logged
+        /// without it, as is an exception thrown by onResolved.
         /// </summary>
-        void Done(Action onResolved);
+        void Done(Action onResolved, Action<Exception> onRejected = null);
     }
 
     /// <summary>
@@ -40,9 +41,10 @@ namespace RSG
         IPromise<TOut> Then<TOut>(Func<T, TOut> onResolved);
 
         /// <summary>
-        /// Ends the chain: runs onResolved with the value; a rejection or a thrown exception is logged.
+        /// Ends the chain: runs onResolved with the value; a rejection goes to onRejected, or is logged
+        /// without it, as is an exception thrown by onResolved.
         /// </summary>
-        void Done(Action<T> onResolved);
+        void Done(Action<T> onResolved, Action<Exception> onRejected = null);
     }
 
     /// <summary>

@@ -92,7 +92,7 @@ namespace RSG
             return result;
         }
 
-        public void Done(Action onResolved)
+        public void Done(Action onResolved, Action<Exception> onRejected = null)
         {
             Subscribe(() =>
             {
@@ -104,7 +104,7 @@ namespace RSG
                 {
                     ReportUnhandled(ex);
                 }
-            }, ReportUnhandled);
+            }, onRejected ?? ReportUnhandled);
         }
 
         /// <summary>

@@ -157,7 +157,7 @@ namespace RSG
             return result;
         }
 
-        public void Done(Action<T> onResolved)
+        public void Done(Action<T> onResolved, Action<Exception> onRejected = null)
         {
             Subscribe(value =>
             {
@@ -169,7 +169,7 @@ namespace RSG
                 {
                     Promise.ReportUnhandled(ex);
                 }
-            }, Promise.ReportUnhandled);
+            }, onRejected ?? Promise.ReportUnhandled);
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace UnityEngine
     /// A web download. No network is available here, so every download fails at once: error is
     /// set and texture is null.
     /// </summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         public WWW(string url)
         {
@@ -70,6 +70,10 @@ namespace UnityEngine
         public Texture2D texture => null;
 
         public override bool keepWaiting => false;
+
+        public void Dispose()
+        {
+        }
     }
 }
 

@@ -114,6 +114,10 @@ namespace LanleLia.Tests
 				Assert.Matches(@"_mistakesText: ""Mistakes: / \d \(100%\)""", statistics);
 				Assert.Contains("_ruleText: \"", statistics);
 				Assert.Contains("_resetButtonContainer: (shown)", statistics);
+				// Reopened after the last game was picked, the screen shows the best game with its toggle on again.
+				statistics = session.Show("toggle 2", "tap CloseClick", "tap ShowStatistics", "wait 1");
+				Assert.Contains("_bestGameToggle: toggle 1 on", statistics);
+				Assert.Contains("_lastGameToggle: toggle 2 off", statistics);
 				session.Run("tap ResetClick", "tap CloseClick");
 				Assert.Contains("DataExists=False", session.Show("tap ShowStatistics"));
 				Assert.Contains("ResetProgress()", session.Log);

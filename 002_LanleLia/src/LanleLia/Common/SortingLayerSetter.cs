@@ -17,7 +17,7 @@ namespace LanleLia.Common
         [ContextMenu("Execute")]
         private void Start()
         {
-            foreach (Renderer renderer in GetComponentsInChildren<Renderer>())
+            foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
             {
                 renderer.sortingLayerName = _layer;
             }

@@ -250,12 +250,12 @@ namespace LanleLia.Core
 
 				Rule currentRule = null;
 				// Searches from the current rule back to the first for one some cell accepts; if
-				// none does, currentRule is left as rule 0, not null.
+				// none does, currentRule is left null.
 				for (var i = (int) Game.Current.RuleIndex; i >= 0; i--)
 				{
-					currentRule = Game.Current.Rules[i];
-					if (cells.Any(c => c.CanBeClicked(currentRule)))
+					if (cells.Any(c => c.CanBeClicked(Game.Current.Rules[i])))
 					{
+						currentRule = Game.Current.Rules[i];
 						break;
 					}
 				}
@@ -293,7 +293,7 @@ namespace LanleLia.Core
 					{
 						Debug.Log("BotPlayer: Making misclick");
 						// A misclick picks any clickable cell, ignoring whether its card satisfies
-						// the rule; Random() on an empty sequence is not guarded here.
+						// the rule; the rule found above leaves at least one.
 						Cell cell = cells.Where(c => c.CanBeClicked(currentRule)).Random();
 						cell.OnClick();
 					}

@@ -94,8 +94,8 @@ namespace LanleLia.Core
 					game.RuleDescriptionTextKey
 				);
 
-			// Adds real time since the previous round ended; the first round counts from the value
-			// left in the field, which starts at zero.
+			// Adds real time since the previous round ended; the first round counts from the start
+			// of the game.
 			TotalGameTime += TimeSpan.FromSeconds(Time.realtimeSinceStartup - _lastRoundTimeSinceStartup);
 			_lastRoundTimeSinceStartup = Time.realtimeSinceStartup;
 		}
@@ -140,6 +140,7 @@ namespace LanleLia.Core
 			TryInit();
 
 			_currentGameRoundInfos.Clear();
+			_lastRoundTimeSinceStartup = Time.realtimeSinceStartup;
 
 			// Indices grow from the highest stored index, so pruned games leave gaps but never
 			// reuse a number.

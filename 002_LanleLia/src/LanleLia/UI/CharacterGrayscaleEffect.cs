@@ -23,11 +23,17 @@ namespace LanleLia.UI
         }
 
         /// <summary>
-        /// The color captured at enable time is the base; for example, a fraction of 0.5 lies
-        /// halfway between that color and mid grey, with alpha kept.
+        /// The color captured at the first enable is the base; for example, a fraction of 0.5 lies
+        /// halfway between that color and mid grey, with alpha kept. Later enables keep it, since
+        /// by then the image holds the greyed color.
         /// </summary>
         private void OnEnable()
         {
+            if (_image != null)
+            {
+                return;
+            }
+
             _image = GetComponent<Image>();
 
             if (_image != null)

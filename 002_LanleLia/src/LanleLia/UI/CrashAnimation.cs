@@ -67,6 +67,7 @@ namespace LanleLia.UI
 
             yield return new WaitForSeconds(_lifetime);
 
+            Destroy(screenTex);
             Destroy(gameObject);
         }
     }

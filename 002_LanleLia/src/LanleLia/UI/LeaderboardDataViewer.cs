@@ -108,8 +108,8 @@ namespace LanleLia.UI
       if (_playerItemPrefabHeight == 0)
       {
         _playerItemPrefabHeight = ((RectTransform) _playerItemPrefab.transform).sizeDelta.y + _spacing;
-        _playerItemPrefab.SetActive(false);
       }
+      _playerItemPrefab.SetActive(false);
     }
 
     private void OnEnable()

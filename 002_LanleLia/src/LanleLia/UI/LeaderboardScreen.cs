@@ -239,6 +239,12 @@ namespace LanleLia.UI
                             _loadingLabel.SetActive(false);
                             SocialContainer.SetActive(true);
                         }
+                    },
+                    // A failed login shows the buttons again too.
+                    e =>
+                    {
+                        _loadingLabel.SetActive(false);
+                        SocialContainer.SetActive(true);
                     });
             }
         }

@@ -54,6 +54,7 @@ namespace LanleLia.UI
       tex.Apply();
       RenderTexture.active = null;
       rt.Release();
+      Destroy(rt);
 
       // The callback owns the texture from here on.
       _callback(tex);

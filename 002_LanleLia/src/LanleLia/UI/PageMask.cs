@@ -36,6 +36,7 @@ namespace LanleLia.UI
         {
             base.OnDisable();
             ClearCachedMaterial();
+            NotifyMaskStateChanged();
         }
 
         /// <summary>

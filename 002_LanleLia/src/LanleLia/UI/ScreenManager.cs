@@ -59,7 +59,7 @@ namespace LanleLia.UI
             _instance = this;
             Shader.WarmupAllShaders();
         
-            ZentaRia.Utility.JitPrecompiler.ForceJit(System.Reflection.Assembly.GetCallingAssembly());
+            ZentaRia.Utility.JitPrecompiler.ForceJit(System.Reflection.Assembly.GetExecutingAssembly());
             GameStatistics.TryInit();
 
             // The page flipper is active during a transition. The show coroutines wait while it is

@@ -72,17 +72,17 @@ namespace LanleLia.UI
                     // That case is reported as a failed share.
                     if (_isConnected())
                     {
-                        _share().Done(ShareCallback);
+                        _share().Done(ShareCallback, e => ShareCallback(false));
                     }
                     else
                     {
                         ShareCallback(false);
                     }
-                });
+                }, e => ShareCallback(false));
             }
             else
             {
-                _share().Done(ShareCallback);
+                _share().Done(ShareCallback, e => ShareCallback(false));
             }
         }
     
@@ -94,8 +94,7 @@ namespace LanleLia.UI
                 return;
             }
             Busy = true;
-            // Busy is cleared only on success, because Done gets no rejection handler; a rejected
-            // promise leaves the buttons disabled.
+            // Busy is cleared on success and on rejection alike.
             Action action = () => {
                 Busy = false;
                 RefreshButton();
@@ -103,11 +102,11 @@ namespace LanleLia.UI
 
             if (_isConnected())
             {
-                _disconnect().Done(action);
+                _disconnect().Done(action, e => action());
             }
             else
             {
-                _connect().Done(action);
+                _connect().Done(action, e => action());
             }
         }
 

@@ -49,10 +49,10 @@ namespace LanleLia.UI
 			_resetButtonContainer.SetActive(AppVersionProfile.Profile.ServerType != ServerController.ServerType.Production);
 
 			// None means nothing is shown yet, so the first SetState does not fire the hide
-			// trigger.
+			// trigger. The best-game toggle is selected with it, whichever was left on.
 			_curState = State.None;
 			UpdateData();
-			PromiseCoroutine.WaitForSeconds(_initialContentDelay).Done(() => SetState(State.BestGame));
+			PromiseCoroutine.WaitForSeconds(_initialContentDelay).Done(() => { _bestGameToggle.isOn = true; SetState(State.BestGame); });
 		}
 
 		public override void Back()

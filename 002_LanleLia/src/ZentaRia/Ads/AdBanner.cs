@@ -157,11 +157,7 @@ namespace ZentaRia.Ads
 		{
 			_isAnyBannerLoading = false;
 			_isBannerLoading = false;
-			var banner = sender as BannerView;
-			if (banner != null)
-			{
-				banner.Destroy();
-			}
+			DestroyBanner(sender);
 		}
 
 		private void OnAdClosed(object sender, EventArgs args)

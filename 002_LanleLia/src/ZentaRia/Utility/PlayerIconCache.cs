@@ -38,10 +38,12 @@ namespace ZentaRia.Utility
             // On a failed download the callback is never called.
             if (www.error != null)
             {
+                www.Dispose();
                 yield break;
             }
 
             Texture loaded = www.texture;
+            www.Dispose();
             _avatarCache[url] = new WeakReference(loaded);
 
             callback(loaded);
