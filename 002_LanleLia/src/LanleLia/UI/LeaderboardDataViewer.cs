@@ -69,7 +69,8 @@ namespace LanleLia.UI
       var type = _friendsOnly ? LeaderboardType.FriendAllTime : LeaderboardType.AllTime;
 
       ServerController.Instance.SetMyScore(score);
-      ServerController.Instance.GetMyLeaderboardData(score, type).Done(me =>
+      var myData = ServerController.Instance.GetMyLeaderboardData(score, type);
+      myData.Done(me =>
       {
         Me = me;
         if (Me == null)
@@ -90,16 +91,16 @@ namespace LanleLia.UI
         }
         ClearDisplayedPlayers();
       });
-      ServerController.Instance.GetMaxLeaderboardPlace(type).Done(mp =>
+      ServerController.Instance.GetMaxLeaderboardPlace(type).Done(mp => myData.Done(me =>
       {
-        // The content height covers at least my own real position even when the reported maximum
-        // is lower.
+        // Runs once my own data has arrived too, so the content height covers at least my own real
+        // position even when the reported maximum is lower.
         _maxPlace = Mathf.Max(Me == null ? 0 : Me.RealPosition, mp);
         var rt = (RectTransform) transform;
         var sd = rt.sizeDelta;
         sd.y = _playerItemPrefabHeight * _maxPlace;
         rt.sizeDelta = sd;
-      });
+      }));
     }
 
     private void Awake()

@@ -26,8 +26,9 @@ namespace LanleLia.UI
 
 		private void OnEnable()
 		{
-			// The capture completes through a callback. Until it arrives, _capturedImage holds the
-			// previous capture, or null on the first show.
+			// The capture completes through a callback. Until it arrives, _capturedImage is null and
+			// sharing fails.
+			_capturedImage = null;
 			LoseReasonImager.CaptureImage(_imagerPrefab, ImageCaptured);
 
 			var fb = SocialNetworkManager.FacebookNetwork;
@@ -73,7 +74,7 @@ namespace LanleLia.UI
 		{
 			// Reads _capturedImage at share time, not at setup, so a capture that finishes later
 			// is still used.
-			return () => network.ShareImage(_capturedImage, Localization.GetSafe("share_text"), "https://play.google.com/store/apps/details?id=com.example.game");
+			return () => _capturedImage == null ? Promise<bool>.Resolved(false) : network.ShareImage(_capturedImage, Localization.GetSafe("share_text"), "https://play.google.com/store/apps/details?id=com.example.game");
 		}
 
 		private Func<IPromise> NetworkConnect(ISocialNetwork network)

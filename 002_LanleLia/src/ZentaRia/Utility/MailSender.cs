@@ -57,6 +57,7 @@ namespace ZentaRia.Utility
 				};
 
 				smtp.SendCompleted += SmtpOnSendCompleted;
+				smtp.SendCompleted += (s, e) => { email.Dispose(); smtp.Dispose(); };
 				// The promise travels as UserState so the completion handler can find it.
 				smtp.SendAsync(email, ret);
 			}
