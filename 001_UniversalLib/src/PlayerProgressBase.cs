@@ -116,7 +116,7 @@ namespace UniversalLib
             {
                 // Three base slots match MinSkillSlots; bought slots add on top, so with
                 // ExternalSkillSlots 2 this returns 5.
-                return this.ExternalSkillSlots + 3;
+                return this.ExternalSkillSlots + MinSkillSlots;
             }
         }
 

@@ -60,8 +60,8 @@ namespace UniversalLib
         // Returns gzipped data
         public static byte[] CompressGzip(byte[] bytes)
         {
-            var input = new MemoryStream();
-            using (var gzipOutputStream = new GZipOutputStream(input))
+            var output = new MemoryStream();
+            using (var gzipOutputStream = new GZipOutputStream(output))
             {
                 gzipOutputStream.Write(bytes, 0, bytes.Length);
                 // Set before disposal so closing the gzip stream flushes the trailer but leaves
@@ -69,9 +69,9 @@ namespace UniversalLib
                 gzipOutputStream.IsStreamOwner = false;
             }
 
-            input.Seek(0, SeekOrigin.Begin);
-            var outBytes = new byte[input.Length];
-            input.Read(outBytes, 0, outBytes.Length);
+            output.Seek(0, SeekOrigin.Begin);
+            var outBytes = new byte[output.Length];
+            output.Read(outBytes, 0, outBytes.Length);
             return outBytes;
         }
 
