@@ -176,8 +176,8 @@ namespace LanleLia.Core
 				LastClickedCard = Table[cardX, cardY];
 			}
 
-			int matchingCardsLeft;
-			var result = Table.TryAct(action, out matchingCardsLeft, cardX, cardY);
+			int removedCount;
+			var result = Table.TryAct(action, out removedCount, cardX, cardY);
 
 			if (result == GameActResult.Success)
 			{
@@ -364,8 +364,8 @@ namespace LanleLia.Core
 						_availableIcons.Add(new IconUnlockInfo {Icon = newIcon});
 					}
 					
-					var iii = _availableIcons.Find(i => i.Icon == newIcon);
-					iii.LastOpenedDifficulityIndex = DifficulityIndex;
+					var unlockInfo = _availableIcons.Find(i => i.Icon == newIcon);
+					unlockInfo.LastOpenedDifficulityIndex = DifficulityIndex;
 				}
 			}
 
@@ -377,10 +377,10 @@ namespace LanleLia.Core
 		{
 			List<GenerationIconInfo> icons;
 			List<List<Rule.SingleCardSet>> singleCardSets;
-			float rrc, jc;
-			int tw, th;
-			GetTableGenerationData(out tw, out th, out rrc, out jc, out icons, out singleCardSets);
-			Table = Table.Generate(tableSeed, tw, th, icons, singleCardSets, rrc, jc);
+			float randomReplacementChance, jumpChance;
+			int tableWidth, tableHeight;
+			GetTableGenerationData(out tableWidth, out tableHeight, out randomReplacementChance, out jumpChance, out icons, out singleCardSets);
+			Table = Table.Generate(tableSeed, tableWidth, tableHeight, icons, singleCardSets, randomReplacementChance, jumpChance);
 			// Play starts on the newest rule; CheckWin then moves back through older ones as each
 			// runs out of matches.
 			Table.Rule = Rules.Last();

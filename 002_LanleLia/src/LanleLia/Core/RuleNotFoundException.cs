@@ -31,7 +31,7 @@ namespace LanleLia.Core
 
 		private object _notFoundObject;
 
-		public object UserNotFoundName
+		public object NotFoundObject
 		{
 			get
 			{

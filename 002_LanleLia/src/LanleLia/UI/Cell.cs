@@ -178,11 +178,11 @@ namespace LanleLia.UI
 
         private void ClearTempObjects()
         {
-            foreach (UnityEngine.Object prefab in _temporaryObjects)
+            foreach (UnityEngine.Object temporaryObject in _temporaryObjects)
             {
-                if (prefab != null)
+                if (temporaryObject != null)
                 {
-                    Destroy(prefab);
+                    Destroy(temporaryObject);
                 }
             }
 

@@ -84,12 +84,12 @@ namespace LanleLia.UI
             {
                 for (int i = 0; i < game.Table.Width; i++)
                 {
-                    GameObject prefab = Instantiate(_cellPrefab);
-                    prefab.transform.SetParent(_cellGrid.transform, false);
+                    GameObject cellObject = Instantiate(_cellPrefab);
+                    cellObject.transform.SetParent(_cellGrid.transform, false);
 
-                    Cell cell = Cells[i, j] = prefab.GetComponent<Cell>();
+                    Cell cell = Cells[i, j] = cellObject.GetComponent<Cell>();
                     Card card = game.Table[i, j];
-                    prefab.SetActive(true);
+                    cellObject.SetActive(true);
 
                     cell.OnShow(card, game.Table);
                 }

@@ -48,12 +48,12 @@ namespace LanleLia.UI
             screenTex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             screenTex.Apply();
             var mpb = new MaterialPropertyBlock();
-            foreach (Renderer propertyBlock in _renderers)
+            foreach (Renderer shardRenderer in _renderers)
             {
                 mpb.Clear();
-                propertyBlock.GetPropertyBlock(mpb);
+                shardRenderer.GetPropertyBlock(mpb);
                 mpb.SetTexture("_MainTex", screenTex);
-                propertyBlock.SetPropertyBlock(mpb);
+                shardRenderer.SetPropertyBlock(mpb);
             }
 
             foreach (Transform sortPart in transform)

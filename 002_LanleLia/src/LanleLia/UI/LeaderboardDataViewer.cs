@@ -255,9 +255,9 @@ namespace LanleLia.UI
         // Place 1 sits at the top; the 0.6 row offset shifts every row down within its slot.
         pos.y = -_playerItemPrefabHeight * (p.Position - 1) - _playerItemPrefabHeight * .6f;
         playerItem.transform.localPosition = pos;
-        long unna;
+        long number;
         // A purely numeric name is shown with the localized player label in front of it.
-        var playerName = long.TryParse(p.Name, out unna) ? Localization.Get("leaderboard_player") + " " + p.Name : p.Name;
+        var playerName = long.TryParse(p.Name, out number) ? Localization.Get("leaderboard_player") + " " + p.Name : p.Name;
         var isMe = p.Id == Me.Id;
         playerItem.SetData(p.Score, p.Position, playerName, p.PictureURL, isMe, false);
       }
