@@ -190,8 +190,7 @@ namespace LanleLia.Common
 
         public static void LevelFinished()
         {
-            // The score is truncated to a whole number before being sent, e.g. 12.9 is sent as 12.
-            double? score = (int)Game.Current.Score;
+            double? score = Game.Current.Score;
             var parameters = new Dictionary<string, object>
             {
                 {

@@ -86,11 +86,11 @@ namespace LanleLia.Core
 			RoundComplete
 				(
 					game.RoundScoreIncrease,
-					(float) game.RoundTimeWasted,
+					game.RoundTimeWasted,
 					(game.TimeBonus != null && game.TimeBonus.IsQuick),
 					(game.ErrorBonus != null && game.ErrorBonus.IsAccurate),
-					(int) game.RoundCorrectActions,
-					(int) game.RoundErrorsMade,
+					game.RoundCorrectActions,
+					game.RoundErrorsMade,
 					game.RuleDescriptionTextKey
 				);
 

@@ -203,7 +203,7 @@ namespace LanleLia.UI
             // search for specific animation to the rule's action
             IconActionAnimationMap.ActionAnimationPair animPrefab =
                 DebugUI.AnimationOverridePrefab != null
-                    ? (IconActionAnimationMap.ActionAnimationPair) DebugUI.AnimationOverridePrefab
+                    ? DebugUI.AnimationOverridePrefab
                     : _actionAnimationMap.ActionAnimationMap.Find(p => p.ActionName == rule.LoseActionName);
 
             // With no animation for this action the cell is simply made invisible.

@@ -40,8 +40,8 @@ namespace LanleLia.UI
 			{
 				// Timers are copied from the current game on each enable; they show a snapshot and
 				// are not updated while paused.
-				timer.Time = (float) Game.Current.TimeRemaining;
-				timer.MaxTime = (float) Game.Current.TotalRoundTime;
+				timer.Time = Game.Current.TimeRemaining;
+				timer.MaxTime = Game.Current.TotalRoundTime;
 			}
 			
 			_rule.text = GameScreen.RuleText;

@@ -81,7 +81,7 @@ namespace LanleLia.UI
 			_roundIndexText.text = Localization.Get("rule") + " " + Game.Current.CurrentDifficulityRoundIndex.ToString();
 			foreach (TextMeshProUGUI timeElapsedText in _timeElapsedText)
 			{
-				timeElapsedText.text = ((float) Game.Current.RoundTimeWasted).ToString("0.00") + " " + Localization.Get("seconds_short");
+				timeElapsedText.text = Game.Current.RoundTimeWasted.ToString("0.00") + " " + Localization.Get("seconds_short");
 			}
 			
 			foreach (TextMeshProUGUI accuracyText in _accuracyText)
@@ -93,7 +93,7 @@ namespace LanleLia.UI
 			
 			// The total starts at the old score and later counts up to the new one, e.g. 150 minus
 			// 30 starts at 120.
-			_totalScoreNumbers.SetInstant((int) Game.Current.Score - _scoreIncrease);
+			_totalScoreNumbers.SetInstant(Game.Current.Score - _scoreIncrease);
 			_scoreAddText.text = "+" + _scoreIncrease;
 			_timeLeftNumbers.SetInstant(Game.Current.Difficulty.RoundTime + _prevBonusTime);
 
@@ -103,7 +103,7 @@ namespace LanleLia.UI
 
 			// Values for the count-up animations are captured before NextRound below, which moves
 			// the game to the next round.
-			_score = (int) Game.Current.Score;
+			_score = Game.Current.Score;
 			_timeForNextStage = Game.Current.TimeForNextStage;
 			
 			AnalyticsHelper.LevelFinished();

@@ -32,7 +32,7 @@ namespace LanleLia.UI
 				timerBase.Time = timerBase.MaxTime = Game.Current.TimeForNextStage;
 			}
 
-			_tries.MaxErrors = (int)Game.Current.MaxErrors;
+			_tries.MaxErrors = Game.Current.MaxErrors;
 			_tries.Errors = 0;
 
 			// The prefab stays inactive as a template. Clones from earlier enables are destroyed
