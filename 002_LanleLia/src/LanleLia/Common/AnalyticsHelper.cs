@@ -166,8 +166,8 @@ namespace LanleLia.Common
 
         private void OnGUI()
         {
-            // The label shows in debug builds or on any server type whose value is not 0.
-            if (!(Debug.isDebugBuild || AppVersionProfile.Profile.ServerType != 0))
+            // The label shows in debug builds or on any server type other than Production.
+            if (!(Debug.isDebugBuild || AppVersionProfile.Profile.ServerType != ServerController.ServerType.Production))
             {
                 return;
             }

@@ -22,7 +22,7 @@ namespace LanleLia.Core
 
 		private const float MinUsedFrameTime = 0.01f;
 		private const float MaxUsedFrameTime = 0.025f;
-		private const float NormalTotalFrameTime = 0.0333333343f;
+		private const float NormalTotalFrameTime = 1f / 30;
 		/// <summary>
 		/// A seed is accepted once simulated play with the round's rule removes at least this many
 		/// cards.

@@ -31,7 +31,7 @@ namespace LanleLia.UI
         {
             get
             {
-                return EncryptedPlayerPrefs.GetObject(LikesGameKey, new LikeStatus { GamesToShowRemaining = 3 });
+                return EncryptedPlayerPrefs.GetObject(LikesGameKey, new LikeStatus { GamesToShowRemaining = LikeStatus.FirstTimeShowDelay });
             }
 
             set
@@ -47,7 +47,7 @@ namespace LanleLia.UI
                 var status = Status;
                 // Shows at most five times in total, and only while the player has not answered,
                 // or answered "no" and the app version has changed since the last show.
-                return status.TotalShows < 5 && (!status.Answer.HasValue || (!status.Answer.Value && status.ShownInVersion != AppVersionProfile.Profile.BundleVersion));
+                return status.TotalShows < LikeStatus.MaxShows && (!status.Answer.HasValue || (!status.Answer.Value && status.ShownInVersion != AppVersionProfile.Profile.BundleVersion));
             }
         }
 
@@ -118,7 +118,7 @@ namespace LanleLia.UI
                 status.Answer = false;
                 // After a "no" the countdown is reset to 3 games, but AllowShow keeps the popup
                 // hidden until the bundle version changes.
-                status.GamesToShowRemaining = 3;
+                status.GamesToShowRemaining = LikeStatus.AfterUpdateShowInterval;
                 Status = status;
 
                 ScreenManager.HideCurrentPopup();
@@ -158,12 +158,12 @@ namespace LanleLia.UI
                 if (status.TotalShows == 0)
                 {
                     // first time show
-                    status.GamesToShowRemaining = 5;
+                    status.GamesToShowRemaining = LikeStatus.SecondTimeShowInterval;
                 }
                 else
                 {
                     // other times
-                    status.GamesToShowRemaining = 10;
+                    status.GamesToShowRemaining = LikeStatus.OtherTimesShowInterval;
                 }
 
                 status.TotalShows++;
@@ -177,10 +177,6 @@ namespace LanleLia.UI
             return show;
         }
 
-        /// <summary>
-        /// The constants here are not read by the scheduling code, which uses its own numbers;
-        /// changing them has no effect.
-        /// </summary>
         [System.Serializable]
         private struct LikeStatus
         {
