@@ -205,8 +205,7 @@ namespace LanleLia.Core
 
 		public void SaveState()
 		{
-			var save = GenerateGameSave();
-			SetGameSave(save);
+			SetGameSave(GenerateGameSave());
 		}
 
 		/// <summary>

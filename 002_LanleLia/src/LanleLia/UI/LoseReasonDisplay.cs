@@ -34,11 +34,10 @@ namespace LanleLia.UI
     /// </summary>
     public static string GetAutoLoseReasonKey()
     {
-      var reason =
+      return
         Game.Current.RoundErrorsMade == Game.Current.MaxErrors
           ? GetErrorLoseReasonKey(Game.Current.RuleLoseTextKey, Game.Current.LastClickedCard.Icon)
           : Game.Current.RuleLoseTextKey;
-      return reason;
     }
 
     public static string GetErrorLoseReasonKey(string loseKey, CardIcon lastClickedIcon)

@@ -71,9 +71,7 @@ namespace LanleLia.UI
 				// Rounds up, so the offer shows one hour left until it fully expires; e.g. 47.2
 				// hours elapsed gives ceil(0.8) = 1. After 48 hours the result is zero or
 				// negative.
-				int hoursRemaining = Mathf.CeilToInt(PriceOffHours - (float) (DateTime.Now - dateTime).TotalHours);
-				
-				return hoursRemaining;
+				return Mathf.CeilToInt(PriceOffHours - (float) (DateTime.Now - dateTime).TotalHours);
 			}
 		}
 

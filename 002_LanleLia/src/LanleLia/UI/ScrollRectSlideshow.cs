@@ -121,8 +121,7 @@ namespace LanleLia.UI
             float closestPivot = ScrollPivots.MinBy(p => Mathf.Abs(p - val));
             // IndexOf returns the first match, so duplicate pivot values resolve to the lower
             // index.
-            int closestIndex = ScrollPivots.IndexOf(closestPivot);
-            return closestIndex;
+            return ScrollPivots.IndexOf(closestPivot);
         }
     }
 }

@@ -13,8 +13,8 @@ namespace LanleLia.UI
         private const float CheckInterval = 0.25f;
         private const int MA_N = 30;
         /// <summary>
-        /// CheckInterval is presumably the seconds between checks, MA_N the moving-average length,
-        /// and SparseSamples the sample count; none of them is used in the shown code.
+        /// CheckInterval is the seconds between checks, MA_N the moving-average length, and
+        /// SparseSamples the sample count; none of them is read.
         /// </summary>
         private const int SparseSamples = 80;
 

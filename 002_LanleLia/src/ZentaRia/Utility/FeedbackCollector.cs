@@ -82,8 +82,7 @@ namespace ZentaRia.Utility
 
             foreach(var message in messages)
             {
-                var messageCopy = message;
-                AnalyticsHelper.LogFeedback(messageCopy.Subject + ". \n" + messageCopy.Body);
+                AnalyticsHelper.LogFeedback(message.Subject + ". \n" + message.Body);
                 ServerController.Instance.SendFeedback(message.Subject, message.Body);
             }
 

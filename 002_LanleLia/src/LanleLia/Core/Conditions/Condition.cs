@@ -175,8 +175,7 @@ namespace LanleLia.Core.Conditions
 		protected bool ParentSatisfying([CanBeNull] Card card, Card mainCard)
 		{
 			// Walks the whole parent chain; a null card never satisfies.
-			bool result = card != null && (ParentCondition == null || (ParentCondition.IsSatisfying(card, mainCard) && ParentCondition.ParentSatisfying(card, mainCard)));
-			return result;
+			return card != null && (ParentCondition == null || (ParentCondition.IsSatisfying(card, mainCard) && ParentCondition.ParentSatisfying(card, mainCard)));
 		}
 
 		public override string ToString()
