@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LanleLia.Core;
 using JetBrains.Annotations;
-using Newtonsoft2.Json.Utilities;
+using Newtonsoft.Json.Utilities;
 using RSG;
 using ZentaRia.Utility;
 using UnityEngine;

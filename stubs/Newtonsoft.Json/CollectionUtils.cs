@@ -1,8 +1,8 @@
-// Stands in for Newtonsoft2.Json.Utilities (a renamed copy of Json.NET's source): its collection helper.
+// Stands in for Json.NET's collection helper, which the Newtonsoft.Json package keeps internal.
 using System;
 using System.Collections.Generic;
 
-namespace Newtonsoft2.Json.Utilities
+namespace Newtonsoft.Json.Utilities
 {
     /// <summary>
     /// Collection helpers.
